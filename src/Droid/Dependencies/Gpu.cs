@@ -1,0 +1,23 @@
+using Android.App;
+using Android.Provider;
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Contracts;
+
+namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
+{
+    public class Gpu : IGpu
+    {
+        public bool AnimationIsSupport => AreAnimationsEnabled();
+
+
+        private bool AreAnimationsEnabled()
+        {
+            // A setting missing from the device reads as 0, which counts as animations disabled.
+            var scale = Settings.Global.GetFloat(Application.Context.ContentResolver,
+                                                    Android.Provider.Settings.Global.AnimatorDurationScale, 0f);
+            // Only the default scale of exactly 1 counts as enabled; 0.5x or 2x scales return
+            // false.
+            var animationsEnabled = scale == 1;
+            return animationsEnabled;
+        }
+    }
+}

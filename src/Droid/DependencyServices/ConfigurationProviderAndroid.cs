@@ -1,0 +1,15 @@
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.DependencyServices;
+
+namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
+{
+    public class ConfigurationProviderAndroid : IConfigurationProvider
+    {
+        /// <summary>
+        /// Always returns the same resource name, the production configuration.
+        /// </summary>
+        public string GetConfigurationFile()
+        {
+            return "OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Helpers.Configuration.Config-Prod.json";
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.DependencyServices;
+using System.Net;
+
+namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
+{
+    public class IPAddressAndroid : IIPAddressDependencyService
+    {
+        public string GetIPAddress()
+        {
+            // Returns the first address the device host name resolves to, whatever its address
+            // family.
+            IPAddress[] addresses = Dns.GetHostAddresses(Dns.GetHostName());
+            if (addresses != null && addresses[0] != null)
+            {
+                return addresses[0].ToString();
+            }
+
+            return null;
+        }
+    }
+}

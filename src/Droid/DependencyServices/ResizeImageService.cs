@@ -1,0 +1,72 @@
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.DependencyServices;
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Models;
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Helpers;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
+{
+    public class ResizeImageService : IResizeImageService
+    {
+        /// <summary>
+        /// Fills white behind the image, then writes JPEG quality 50 to
+        /// "&lt;name&gt;light.&lt;ext&gt;" beside the source and into the returned bytes. For
+        /// "a/b/pic.png", ImagePath is "a/b/" and ImageName is "piclight.png".
+        /// </summary>
+        public Task<ImageModel> ResizeImage(byte[] imageBytes, string imagePath)
+        {
+            string[] splitedTexts = imagePath.Split('/').Last().Split('.');
+            string onlyImageName = splitedTexts[0];
+            string imageType = splitedTexts[1];
+            string replacedImageName = imagePath.Replace(onlyImageName + "." + imageType, "");
+
+            Android.Graphics.Bitmap imageDecoded = Android.Graphics.BitmapFactory.DecodeByteArray(imageBytes, 0, imageBytes.Length);
+            Android.Graphics.Bitmap tempBackground = Android.Graphics.Bitmap.CreateBitmap(imageDecoded.Width, imageDecoded.Height, imageDecoded.GetConfig());
+            Android.Graphics.Canvas canvas = new Android.Graphics.Canvas(tempBackground);
+
+            // The white fill comes first because JPEG has no alpha, so transparent pixels end up
+            // white.
+            canvas.DrawColor(Android.Graphics.Color.White);
+            canvas.DrawBitmap(imageDecoded, 0, 0, null);
+
+            using (MemoryStream streamBytes = new MemoryStream())
+            {
+                string imageFilePath = replacedImageName + onlyImageName + "light." + imageType;
+                using (FileStream fileCreating = new FileStream(imageFilePath, FileMode.Create))
+                {
+                    tempBackground.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 50, fileCreating);
+                    tempBackground.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 50, streamBytes);
+
+                    streamBytes.Close();
+                    fileCreating.Close();
+                }
+
+                return Task.FromResult(new ImageModel
+                {
+                    ImageBytes = streamBytes.ToArray(), ImagePath = replacedImageName,
+                    ImageName = onlyImageName + "light." + imageType
+                });
+            }
+        }
+
+        /// <summary>
+        /// Awaits GetAsync after Execute, and only then reads the name, path and bytes.
+        /// </summary>
+        public async Task<ImageModel> ResizeImage(string filePath)
+        {
+            ImageCompression imageCompression = new ImageCompression();
+
+            imageCompression.Execute(filePath);
+
+            await imageCompression.GetAsync();
+
+            return new ImageModel
+            {
+                ImageName = imageCompression.FileName,
+                ImagePath = imageCompression.FilePath,
+                ImageBytes = imageCompression.FileBytes
+            };
+        }
+    }
+}

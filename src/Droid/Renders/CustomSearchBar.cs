@@ -1,0 +1,20 @@
+using Android.Text;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
+{
+    /// <summary>
+    /// Restricts search input to the number keyboard and number characters.
+    /// </summary>
+    public class CustomSearchBar : SearchBarRenderer
+    {
+        protected override void OnElementChanged(ElementChangedEventArgs<SearchBar> e)
+        {
+            base.OnElementChanged(e);
+
+            // Runs on every element change with no null check, so Control is assumed to exist.
+            Control.SetInputType(InputTypes.ClassNumber);
+        }
+    }
+}

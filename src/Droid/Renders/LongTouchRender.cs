@@ -1,0 +1,78 @@
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls;
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+[assembly: ExportRenderer(typeof(Image),typeof(LongTouchRender))]
+namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
+	/// <summary>
+	/// Registered for every Image. Each one must be an Especialmage; otherwise the as-cast gives
+	/// null and reading EventChange throws.
+	/// </summary>
+	public class LongTouchRender : ImageRenderer {
+		public Xamarin.Forms.Image Image { get; set; }
+		bool  HaveReleased;
+		int loops;
+		public System.Action<bool> EventChange { get; set; }
+
+		protected override void OnElementChanged(ElementChangedEventArgs<global::Xamarin.Forms.Image> e)
+		{
+			base.OnElementChanged(e);
+			HaveReleased = false;
+			loops = 0;
+
+			if (e.NewElement != null)
+			{
+				EventChange = (e.NewElement as OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls.Especialmage).EventChange;
+			}
+			// A Touch handler is added on every element change.
+			Control.Touch += Control_Touch;
+			Image = e.NewElement;
+		}
+
+		void Control_Touch(object sender, Android.Views.View.TouchEventArgs e)
+		{
+            switch (e.Event.Action)
+			{
+			case MotionEventActions.Down:
+				HaveReleased=  false;
+				loops = 0;
+
+				// Ticks once per second. The counter goes 0→1→2 on the first two ticks and the
+				// third tick fires, so a press counts as long after about 3 s.
+				Device.StartTimer(new System.TimeSpan(0, 0, 1), () =>
+				{
+					if (loops == 2 && HaveReleased == false)
+					{
+						HaveReleased = true;
+						//Do second step after 3 seat counts
+						Vibrator vibrator =   (Vibrator)Forms.Context.GetSystemService(Context.VibratorService);
+						vibrator.Vibrate(200);
+                        (Element as Especialmage).EventChange?.Invoke(true);
+                        return false;
+					}
+
+                    loops++;
+                    // Returning false stops the timer. A release sets HaveReleased, so the next
+                    // tick ends it.
+                    return !HaveReleased;
+
+				});
+				
+				break;
+			case MotionEventActions.Up:
+				// A short release reports false. After a long press has fired, HaveReleased is
+				// already true, so no second report is sent.
+				if (!HaveReleased){
+                    (Element as Especialmage).EventChange?.Invoke(false);
+				}
+				HaveReleased=  true;
+				break;
+			}
+		}
+	}
+}

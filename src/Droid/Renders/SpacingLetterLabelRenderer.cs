@@ -1,0 +1,27 @@
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls;
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+[assembly: ExportRenderer(typeof(SpacingLetterLabel), typeof(SpacingLetterLabelRenderer))]
+namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
+	public class SpacingLetterLabelRenderer : LabelRenderer {
+		protected SpacingLetterLabel SpacingLetterLabel { get; private set; }
+
+		protected override void OnElementChanged(ElementChangedEventArgs<Label> e)
+		{
+			base.OnElementChanged(e);
+
+			// The element is captured only on first attach. On a later attach, the spacing of the
+			// first element is still read.
+			if (e.OldElement == null) {
+				SpacingLetterLabel = (SpacingLetterLabel)this.Element;
+			}
+
+			var spacingLetter = SpacingLetterLabel.SpacingLetter;
+			// Android letter spacing is in ems. UpdateLayout re-measures after the change.
+			Control.LetterSpacing = spacingLetter;
+			UpdateLayout();
+		}
+	}
+}
