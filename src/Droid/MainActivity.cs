@@ -13,9 +13,7 @@ using Android.Widget;
 using Android.OS;
 using Android.Util;
 
-using ShortcutBadgerXamarin;
 using Plugin.Permissions;
-using Plugin.Media;
 
 using AndroidX.Core.Content;
 using AndroidX.Core.App;
@@ -40,8 +38,8 @@ using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Views.PopUps;
 
 using ZXing.Net.Mobile.Android;
 
-using Application = OBRIVIK.MOBILE.TICKET.XAM.V2.Core.App;
-using Config = OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Helpers.Configuration;
+using Application = OBRIVIK.MOBILE.TICKET.XAM.V2.Core.App.App;
+using Config = OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Helpers.Configuration.Config;
 
 using Microsoft.AppCenter.Analytics;
 using Acr.UserDialogs;
@@ -207,6 +205,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
                     ZXing.Net.Mobile.Forms.Android.Platform.Init();
 
                     Plugin.InputKit.Platforms.Droid.Config.Init(this, savedInstanceState);
+                    new Xamarin.CommunityToolkit.Initializer.XCTInitCaller().CallInit();
 
                     DisplayMetrics metrics = Resources.DisplayMetrics;
                     var density = metrics.Density;

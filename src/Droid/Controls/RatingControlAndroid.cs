@@ -5,6 +5,7 @@ using OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls.RatingControl), typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Controls.RatingControlAndroid))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Controls
 {
     /// <summary>

@@ -2,6 +2,7 @@ using Android.Content.PM;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Contracts;
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies.AppInfo))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 {
     public class AppInfo: IAppInfo

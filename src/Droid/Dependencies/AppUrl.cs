@@ -5,10 +5,10 @@ using Android.Content;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Contracts;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Helpers.Configuration;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Helpers.ErrorHandling;
-using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.IoC;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Models.Enum;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Models.Classes;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies.AppUrl))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 {
     public class AppUrl : IAppUrl

@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Net;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Contracts;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies.Contact))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 {
     public class Contact : IContact

@@ -3,6 +3,7 @@ using System.IO;
 using Android.Graphics;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Contracts;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies.Device))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 {
     public class Device : IDevice

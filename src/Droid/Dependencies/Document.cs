@@ -11,6 +11,7 @@ using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Resources;
 using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies.Document))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 {
     public class Document : IDocument
@@ -167,12 +168,6 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                     intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
                     context.StartActivity(intent);
                 }
-
-                // This second chooser runs after the version-specific launch above, so the share
-                // sheet can be opened twice.
-                var chooser = Intent.CreateChooser(intent, AppResources.ChooseApp ?? string.Empty);
-                Android.App.Application.Context.StartActivity(chooser);
-
             }
             catch (Exception exc)
             {

@@ -2,6 +2,7 @@ using Android.App;
 using Android.Provider;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Contracts;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies.Gpu))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 {
     public class Gpu : IGpu

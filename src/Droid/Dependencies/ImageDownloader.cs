@@ -21,6 +21,7 @@ using Xamarin.Forms;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls;
 using System.Threading;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies.ImageDownloader))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 {
     /// <summary>
@@ -85,7 +86,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                                 // replace it afterwards.
                                 if (ValidateProfileImage(null, null) != string.Empty)
                                 {
-                                    Device.BeginInvokeOnMainThread(() =>
+                                    Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                                     {
                                         byte[] profileImage = GetProfileImage(ValidateProfileImage(null, null));
                                         element.Item2.ImageSrc = ImageSource.FromStream(() => new MemoryStream(profileImage));
@@ -96,7 +97,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 
                                 if (image != null)
                                 {
-                                    Device.BeginInvokeOnMainThread(() =>
+                                    Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                                     {
                                         byte[] profileImage = GetProfileImage(ValidateProfileImage(null, null));
                                         // Equal lengths are taken to mean the same picture, so the

@@ -24,6 +24,7 @@ using Android.Media;
 
 #endregion
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies.Photo))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 {
     /// <summary>
@@ -146,8 +147,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
         }
 
         /// <summary>
-        /// Compresses at quality 60; when the result is larger than 1 MiB (1048576 bytes) a second
-        /// compression is added to the same stream.
+        /// Compresses at quality 60; when the result is larger than 1 MiB (1048576 bytes) the stream is
+        /// cleared and the bitmap re-encoded at quality 70.
         /// </summary>
         public byte[] GetImageByteFromUri(Android.Net.Uri picUri)
         {
@@ -159,6 +160,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                 bitmap.Compress(Bitmap.CompressFormat.Jpeg, COMPRESS_LEVEL, ms);
                 if (ms.Length > 1048576)
                 {
+                    ms.SetLength(0);
                     bitmap.Compress(Bitmap.CompressFormat.Jpeg, 70, ms);
                 }
 

@@ -1,6 +1,7 @@
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Contracts;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies.RefreshNotification))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 {
     /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Contracts;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies.SQLiteServices))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 {
     public class SQLiteServices : ISQLiteServices

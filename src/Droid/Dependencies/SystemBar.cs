@@ -2,6 +2,7 @@ using Android.Graphics;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Contracts;
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies.SystemBar))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 {
     public class SystemBar : ISystemBar

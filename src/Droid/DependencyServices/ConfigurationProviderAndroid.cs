@@ -1,5 +1,6 @@
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.DependencyServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices.ConfigurationProviderAndroid))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
 {
     public class ConfigurationProviderAndroid : IConfigurationProvider

@@ -1,6 +1,7 @@
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.DependencyServices;
 using System.Net;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices.IPAddressAndroid))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
 {
     public class IPAddressAndroid : IIPAddressDependencyService

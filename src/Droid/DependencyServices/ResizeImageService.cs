@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices.ResizeImageService))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
 {
     public class ResizeImageService : IResizeImageService

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using File = Java.IO.File;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices.SaveFileAndroid))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
 {
     /// <summary>

@@ -37,8 +37,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Extensions
             // Built once, outside the retry, so every attempt uses the same URL, e.g. "tickets" +
             // "?page=2&size=10".
             endpoint = $"{endpoint}{request.GetParameterString()}";
-            var body = method == HttpMethod.Get ? null : request.GetBodyOrDefault();
-            var contentType = method == HttpMethod.Get ? null : request.GetContentTypeOrDefault();
+            var body = method == HttpMethod.GET ? null : request.GetBodyOrDefault();
+            var contentType = method == HttpMethod.GET ? null : request.GetContentTypeOrDefault();
             var headers = request.GetAttributes<RestHeaderAttribute>();
 
             // Only HttpRequestException and 500 responses are retried. Other status codes are
@@ -144,7 +144,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Extensions
                 $"{Environment.NewLine}{method} {url}{Environment.NewLine}Host: {host}{Environment.NewLine}";
             // The Content-Type line and the body appear only for non-GET methods, compared by the
             // method's name.
-            if (method != HttpMethod.Get.ToString())
+            if (method != HttpMethod.GET.ToString())
             {
                 request = $"{request}Content-Type: {contentType}{Environment.NewLine}";
             }
@@ -154,7 +154,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Extensions
                 request = $"{request}{header.Key}: {header.Value}{Environment.NewLine}";
             }
 
-            if (method != HttpMethod.Get.ToString())
+            if (method != HttpMethod.GET.ToString())
             {
                 string bodyString = body == null ? string.Empty : Encoding.UTF8.GetString(body);
                 var requestBody = contentType == ContentType.Json.ToString() ? JToken.Parse(bodyString).ToString() : bodyString;

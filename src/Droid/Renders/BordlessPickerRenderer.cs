@@ -3,6 +3,7 @@ using Android.Graphics.Drawables;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls.BorderlessPicker), typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders.BordlessPickerRenderer))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
 {
     /// <summary>

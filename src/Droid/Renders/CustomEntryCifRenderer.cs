@@ -4,6 +4,7 @@ using OBRIVIK.MOBILE.TICKET.XAM.V2.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls.CustomEntryCif), typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders.CustomEntryCifRenderer))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
 {
     /// <summary>

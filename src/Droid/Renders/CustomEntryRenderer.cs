@@ -4,6 +4,7 @@ using OBRIVIK.MOBILE.TICKET.XAM.V2.Droid;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls.CustomEntry), typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders.CustomEntryRenderer))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
 {
     /// <summary>

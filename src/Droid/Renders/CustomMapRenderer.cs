@@ -34,7 +34,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
         public const double DEFAULT_LATITUDE = 19.4325424;
         public const double DEFAULT_LONGITUDE = -99.1333212;
         public const int DEFAULT_ZOOM = 15;
-        private bool firstTime = false;
+        private bool firstTime = true;
 
 
         public CustomMapRenderer(Context context) : base(context)
@@ -50,6 +50,16 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
         {
             customPinList = ((ObservableCollection<CustomPinDto>)sender);
             PutPinsOnMapRender();
+        }
+
+        protected override void OnElementChanged(Xamarin.Forms.Platform.Android.ElementChangedEventArgs<Map> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement != null)
+            {
+                formsMap = (CustomMap)e.NewElement;
+                formsMap.CustomPinList.CollectionChanged += OnCollectionChanged;
+            }
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -206,7 +216,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
                 Longitude = left,
             };
 
-            var actualMapSpan = new MapSpan(new Position(region.LatLngBounds.Center.Latitude, region.LatLngBounds.Center.Longitude), region.LatLngBounds.Center.Latitude, left);
+            var actualMapSpan = new MapSpan(new Position(region.LatLngBounds.Center.Latitude, region.LatLngBounds.Center.Longitude), region.LatLngBounds.Northeast.Latitude - region.LatLngBounds.Southwest.Latitude, region.LatLngBounds.Northeast.Longitude - left);
             formsMap.ActualMapSpan = actualMapSpan;
 
             // Metres from the centre to the west edge at the same latitude, which is half the

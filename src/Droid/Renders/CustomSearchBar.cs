@@ -2,6 +2,7 @@ using Android.Text;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls.NumericSearchBar), typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders.CustomSearchBar))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
 {
     /// <summary>

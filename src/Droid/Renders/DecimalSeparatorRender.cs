@@ -11,6 +11,7 @@ using Xamarin.Forms.Platform.Android;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Droid;
 
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls.DecimalEntry), typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders.DecimalSeparatorRender))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
 {
 	/// <summary>

@@ -7,11 +7,10 @@ using OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(Image),typeof(LongTouchRender))]
+[assembly: ExportRenderer(typeof(Especialmage),typeof(LongTouchRender))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
 	/// <summary>
-	/// Registered for every Image. Each one must be an Especialmage; otherwise the as-cast gives
-	/// null and reading EventChange throws.
+	/// Registered for Especialmage, whose EventChange reports long and short presses.
 	/// </summary>
 	public class LongTouchRender : ImageRenderer {
 		public Xamarin.Forms.Image Image { get; set; }

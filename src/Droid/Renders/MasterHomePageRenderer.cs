@@ -10,7 +10,10 @@ using Xamarin.Forms;
 
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.App;
 using Button = Android.Widget.Button;
+using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
+using ImageButton = Android.Widget.ImageButton;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Views.MasterHomePage), typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders.MasterHomePageRenderer))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
 {
     /// <summary>

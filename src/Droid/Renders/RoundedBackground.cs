@@ -1,6 +1,5 @@
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using Android.Graphics.Drawables.Shapes;
 using Android.Widget;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders;

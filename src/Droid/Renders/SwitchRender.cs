@@ -9,7 +9,7 @@ using Xamarin.Forms.Platform.Android;
 [assembly: ExportRenderer(typeof(FancySwitch), typeof(SwitchRender))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
 	public class SwitchRender : SwitchRenderer {
-		protected override void OnElementChanged(ElementChangedEventArgs<Switch> e)
+		protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Switch> e)
 		{
 			base.OnElementChanged(e);
 			setCustomDrawables();

@@ -10,6 +10,7 @@ using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies.Crypt))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
 {
     public class Crypt : OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Contracts.ICrypt
@@ -26,7 +27,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
             try
             {
                 var obj2 = JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(obj));
-                var props = obj2.GetType().GetProperties(BindingFlags.Public | BindingFlags.SetProperty).Where(pa => pa.GetType().Name == "String");
+                var props = obj2.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(pa => pa.PropertyType == typeof(string) && pa.CanWrite);
 
                 foreach (PropertyInfo info in props)
                 {

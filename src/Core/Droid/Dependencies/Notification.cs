@@ -12,6 +12,7 @@ using ME.Leolin.Shortcutbadger;
 using Xamarin.Forms;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Resources;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies.Notification))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
 {
     /// <summary>
@@ -145,7 +146,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
 
             input.TextChanged += (sender, e) =>
             {
-                dg.GetButton((int)DialogButtonType.Positive).Enabled = e.AfterCount > 0;
+                dg.GetButton((int)DialogButtonType.Positive).Enabled = !string.IsNullOrWhiteSpace(input.Text);
             };
         }
 

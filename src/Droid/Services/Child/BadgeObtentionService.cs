@@ -12,6 +12,7 @@ using Android.Content;
 using AndroidX.Core.App;
 using ME.Leolin.Shortcutbadger;
 using Microsoft.AppCenter.Crashes;
+using TaskStackBuilder = AndroidX.Core.App.TaskStackBuilder;
 
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.Child
 {

@@ -5,12 +5,11 @@ using System.Threading.Tasks;
 
 using OBRIVIK.MOB.COM.Rest;
 using OBRIVIK.MOB.COM.Rest.Abstractions;
-using OBRIVIK.MOB.COM.Rest.Abstractions.Fluent;
 using OBRIVIK.MOB.COM.Rest.Helpers;
-using OBRIVIK.MOB.COM.Rest.Helpers.Extensions;
 using Android.Runtime;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Extensions;
 
+[assembly: Xamarin.Forms.Dependency(typeof(OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.RestClient.Client))]
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.RestClient
 {
     /// <summary>

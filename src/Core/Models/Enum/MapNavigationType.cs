@@ -1,0 +1,8 @@
+namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Models.Enum
+{
+    public enum MapNavigationType
+    {
+        Waze,
+        GoogleMaps
+    }
+}
