@@ -229,6 +229,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
                     // because its alerts go through the Forms app.
                     RequestPermissions();
                     ProcessFile(this.Intent);
+                    StartBadgeSync();
                 }
                 else
                 {

@@ -6,13 +6,16 @@ using Android.Widget;
 using Xamarin.Forms;
 
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.App;
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Helpers.Configuration;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Models.Object;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.ViewModels;
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.Child;
 
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
 {
     /// <summary>
-    /// The notification bell with its badge on the Forms toolbar, and the badge of the menu toggle.
+    /// The notification bell with its badge on the Forms toolbar, the badge of the menu toggle and
+    /// the badge sync job.
     /// </summary>
     public partial class MainActivity
     {
@@ -41,6 +44,18 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
         {
             PreferencesService.MenuBadge = show ? Math.Max(PreferencesService.MenuBadge, 1) : 0;
             Xamarin.Forms.Platform.Android.Platform.GetRenderer(Xamarin.Forms.Application.Current.MainPage)?.ViewGroup.RequestLayout();
+        }
+
+        // The badge job runs at start and then every Config.BadgeSyncPeriod seconds while the app runs.
+        void StartBadgeSync()
+        {
+            var badgeService = new BadgeObtentionService(new BadgeViewModel());
+            badgeService.Process(ApplicationContext);
+            Device.StartTimer(TimeSpan.FromSeconds(Config.BadgeSyncPeriod), () =>
+            {
+                badgeService.Process(ApplicationContext);
+                return true;
+            });
         }
     }
 }
