@@ -121,7 +121,11 @@ namespace Android.App
             return content?.DispatchTouchEvent(ev) ?? false;
         }
 
-        protected virtual void OnCreate(Bundle savedInstanceState) => Callbacks(c => c.OnActivityCreated(this, savedInstanceState));
+        protected virtual void OnCreate(Bundle savedInstanceState)
+        {
+            AndroidDevice.Print($"Activity {GetType().Name}: onCreate {Intent}");
+            Callbacks(c => c.OnActivityCreated(this, savedInstanceState));
+        }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         protected virtual void OnNewIntent(Intent intent) { }
         public virtual void OnUserInteraction() { }
@@ -159,7 +163,7 @@ namespace Android.App
 
         public static Context Context => current ?? new Application(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
         public override Context ApplicationContext => this;
-        public virtual void OnCreate() { }
+        public virtual void OnCreate() => AndroidDevice.Print($"Application {GetType().Name}: onCreate");
         public virtual void OnTerminate() { }
         public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => LifecycleCallbacks.Add(callback);
         public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => LifecycleCallbacks.Remove(callback);

@@ -30,6 +30,7 @@ namespace Xamarin.Forms
 
         public static void Init(Context activity, Bundle bundle)
         {
+            AndroidDevice.Print("Forms.Init");
             Context = activity;
             if (IsInitialized)
                 return;

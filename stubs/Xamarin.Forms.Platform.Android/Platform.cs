@@ -66,6 +66,13 @@ namespace Xamarin.Forms.Platform.Android
             internal AView Bar;
             public Root(Context context) : base(context) { }
 
+            static string Describe(Page p) => p switch
+            {
+                FlyoutPage f => $"{f.GetType().FullName} (Detail: {Describe(f.Detail)})",
+                NavigationPage n => $"NavigationPage [{string.Join(", ", n.Navigation.NavigationStack.Select(s => s.GetType().Name))}]",
+                _ => p?.GetType().Name
+            };
+
             internal void Show(Page p)
             {
                 if (page != null)
@@ -73,6 +80,7 @@ namespace Xamarin.Forms.Platform.Android
                 page = p == null ? null : Platform.GetRenderer(p) ?? Platform.CreateRendererWithContext(p, Context);
                 if (page != null)
                     AddView(page.ViewGroup);
+                AndroidDevice.Print("MainPage: " + Describe(p));
                 var m = Resources.DisplayMetrics;
                 MainThread.Post(() => Layout(0, 0, m.WidthPixels, m.HeightPixels));
             }
