@@ -19,13 +19,14 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
     /// </summary>
     public partial class MainActivity
     {
-        // The counterpart of HideNotificationIcon: the view is built once, then added back to the
-        // toolbar and the badge updates subscribed again each time it was hidden.
+        // The counterpart of HideNotificationIcon: the view is built once per activity, then added
+        // back to the toolbar and the badge updates subscribed again each time it was hidden.
         public void ShowNotificationIcon()
         {
-            if (customActionBarView == null)
+            var bar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.action_bar);
+            if (toolbar != bar)
             {
-                toolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.action_bar);
+                toolbar = bar;
                 customActionBarView = LayoutInflater.From(this).Inflate(Resource.Layout.notification_icon, null);
                 icon = customActionBarView.FindViewById<ImageView>(Resource.Id.notification_bell);
                 badgeView = customActionBarView.FindViewById<TextView>(Resource.Id.notification_badge);

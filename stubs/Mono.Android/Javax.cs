@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Javax.Net and Javax.Net.Ssl: factories make unconnected SSLSockets that keep their enabled protocols.
+// Stand-in for Mono.Android's Javax.Net and Javax.Net.Ssl: factories make unconnected SSLSockets that keep their enabled protocols (before API 20 only SSLv3 and TLSv1, as on those devices).
 using Java.Net;
 
 namespace Javax.Net
@@ -42,7 +42,7 @@ namespace Javax.Net.Ssl
         {
             Host = host;
             Port = port;
-            EnabledProtocols = new[] { protocol };
+            EnabledProtocols = Android.OS.Build.VERSION.SdkInt < (Android.OS.BuildVersionCodes)20 ? new[] { "SSLv3", "TLSv1" } : new[] { protocol };
         }
 
         public string[] EnabledProtocols { get; private set; }

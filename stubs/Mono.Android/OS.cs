@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.OS, Android.Runtime, Android.Util, Android.Net, Android.Provider, Android.Database: plain .NET; storage is a folder under $HOME, AsyncTask runs on the thread pool.
+// Stand-in for Mono.Android's Android.OS, Android.Runtime, Android.Util, Android.Net, Android.Provider, Android.Database: plain .NET; storage is a folder under $HOME, AsyncTask runs on a worker thread of its own.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,7 +20,7 @@ namespace Android.OS
 
         public AsyncTask Execute(params Java.Lang.Object[] @params)
         {
-            Task.Run(() => DoInBackground(@params));
+            Task.Factory.StartNew(() => DoInBackground(@params), TaskCreationOptions.LongRunning);
             return this;
         }
     }
@@ -59,7 +59,8 @@ namespace Android.OS
         public const string DirectoryDownloads = "Download";
         public const string DirectoryPictures = "Pictures";
         public const string MediaMounted = "mounted";
-        public static Java.IO.File ExternalStorageDirectory => Folder(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), "sdcard"));
+        // The device's storage comes with its Download folder.
+        public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(Directory.CreateDirectory(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), "sdcard", DirectoryDownloads)).Parent.FullName);
         public static string ExternalStorageState => MediaMounted;
         public static bool IsExternalStorageEmulated => true;
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => Folder(Path.Combine(ExternalStorageDirectory.Path, type));

@@ -51,7 +51,8 @@ namespace Android.Widget
 
     public partial class EditText : TextView
     {
-        public EditText(Context context) : base(context) { }
+        // The theme's underline.
+        public EditText(Context context) : base(context) => Background = new GradientDrawable();
         public int SelectionStart { get; private set; }
         public void SetSelection(int index) => SelectionStart = index;
     }

@@ -22,6 +22,8 @@ namespace OkHttp
             return this;
         }
 
+        public SSLSocketFactory GetSslSocketFactory() => sslSocketFactory;
+
         public OkHttpClient SetConnectionSpecs(IList<ConnectionSpec> specs)
         {
             connectionSpecs = specs;

@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Android.Graphics;
+using Android.Views;
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls;
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders;
+using SkiaSharp;
+using StandIn;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+using View = Xamarin.Forms.View;
+
+namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
+{
+    public class TouchTests
+    {
+        internal static T Show<T>(View view)
+        {
+            Launcher.Host.Start();
+            var nav = (NavigationPage)((FlyoutPage)Xamarin.Forms.Application.Current.MainPage).Detail;
+            MainThread.Send(() => nav.PushAsync(new ContentPage { Content = view }));
+            MainThread.Send(() => { });
+            MainThread.Send(() => { });
+            return (T)Platform.GetRenderer(view);
+        }
+
+        static void Touch(IVisualElementRenderer r, MotionEventActions action, float x) => MainThread.Send(() => FormsHost.Touch(r, MotionEvent.Obtain(action, x, x)));
+
+        static SKBitmap Pixels(Bitmap bitmap)
+        {
+            var png = new MemoryStream();
+            bitmap.Compress(Bitmap.CompressFormat.Png, 100, png);
+            return SKBitmap.Decode(png.ToArray());
+        }
+
+        static ViewGroup Red(View view)
+        {
+            var r = Show<IVisualElementRenderer>(view).ViewGroup;
+            r.SetBackgroundColor(Android.Graphics.Color.ParseColor("#FF0000"));
+            return r;
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void LongTouchTellsLongFromShortPress(bool hold)
+        {
+            var got = new List<bool>();
+            var r = Show<IVisualElementRenderer>(new Especialmage { EventChange = got.Add });
+            int vibrations = AndroidDevice.Printed.Count(l => l == "Vibrate: 200 ms");
+            Touch(r, MotionEventActions.Down, 1);
+            SpinWait.SpinUntil(() => got.Count > 0 || !hold, 5000);
+            Touch(r, MotionEventActions.Up, 1);
+            Assert.Equal(new[] { hold }, got);
+            Assert.Equal(vibrations + (hold ? 1 : 0), AndroidDevice.Printed.Count(l => l == "Vibrate: 200 ms"));
+        }
+
+        [Fact]
+        public void DancerFollowsRawDragInDensityUnits()
+        {
+            var dancer = new DancerControl();
+            var r = Show<IVisualElementRenderer>(dancer);
+            Touch(r, MotionEventActions.Down, 10);
+            Touch(r, MotionEventActions.Move, 100);
+            Assert.Equal((30.0, 30.0, 0.7), (dancer.TranslationX, dancer.TranslationY, dancer.Opacity));
+            Touch(r, MotionEventActions.Up, 100);
+            Assert.Equal(1, dancer.Opacity);
+        }
+
+        [Fact]
+        public void FloatingBorderClipsToRoundedCorners()
+        {
+            var r = Red(new FloatingBorder { CornerRadius = 10 });
+            var bitmap = Bitmap.CreateBitmap(r.Width, r.Height, Bitmap.Config.Argb8888);
+            MainThread.Send(() => r.Draw(new Canvas(bitmap)));
+            var px = Pixels(bitmap);
+            Assert.Equal(new[] { SKColors.Empty, SKColors.Red, SKColors.Red, SKColors.Empty }, new[] { px.GetPixel(5, 5), px.GetPixel(r.Width / 2, 0), px.GetPixel(r.Width / 2, r.Height / 2), px.GetPixel(r.Width - 6, r.Height - 6) });
+        }
+
+        [Fact]
+        public void DragShadowIsTwiceTheViewAndDrawsIt()
+        {
+            var r = Red(new BoxView());
+            var shadow = new MyDragShadowBuilder(r);
+            var (size, touch) = (new Android.Graphics.Point(), new Android.Graphics.Point());
+            shadow.OnProvideShadowMetrics(size, touch);
+            Assert.Equal((r.Width * 2, r.Height * 2, r.Width - 552, r.Height / 2 + 52), (size.X, size.Y, touch.X, touch.Y));
+            var bitmap = Bitmap.CreateBitmap(size.X, size.Y, Bitmap.Config.Argb8888);
+            MainThread.Send(() => shadow.OnDrawShadow(new Canvas(bitmap)));
+            Assert.Equal(SKColors.Red, Pixels(bitmap).GetPixel(r.Width / 2, r.Height / 2));
+        }
+    }
+}
