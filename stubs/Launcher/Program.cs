@@ -1,4 +1,4 @@
-// Stand-in for the Android launcher: `dotnet run --project stubs/Launcher [--send FILE MIME | --view FILE MIME] [--rooted]`, then host events on standard input.
+// Stand-in for the Android launcher: `dotnet run --project stubs/Launcher [--send FILE MIME | --view FILE MIME] [--rooted]`, then host events on standard input until the activity finishes.
 using System;
 using Android.Content;
 using StandIn;
@@ -21,7 +21,7 @@ namespace Launcher
             }
             Host.Start(intent);
             string line;
-            while ((line = Console.ReadLine()) != null && Host.Event(line.Trim()))
+            while (!Host.Activity.IsFinishing && (line = Console.ReadLine()) != null && Host.Event(line.Trim()))
             {
             }
             return 0;
