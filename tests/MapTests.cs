@@ -21,7 +21,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
             CustomMap.MapReady += () => ready++;
             MessagingCenter.Subscribe<CustomPinDto>(this, "ShowWindow", p => shown = p);
             var form = new CustomMap();
-            var map = TouchTests.Show<CustomMapRenderer>(form).Control.Map;
+            var map = TestApp.Show<CustomMapRenderer>(form).Control.Map;
             Assert.Equal((1, false, 19.4325424, 15f), (ready, map.UiSettings.CompassEnabled, map.CameraTarget.Latitude, map.CameraZoom));
 
             var pins = new[] { TypeOfPin.Stand, TypeOfPin.Point, TypeOfPin.Point }.Select((t, i) => new CustomPinDto { Type = t, Pin = new Pin { Position = new Position(19.4 + i / 100.0, -99.1 - i / 100.0) } }).ToList();

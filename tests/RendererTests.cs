@@ -21,11 +21,9 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
     {
         static IVisualElementRenderer Show(View view)
         {
-            Launcher.Host.Start();
-            var page = new ContentPage { Content = view };
-            MainThread.Send(() => ((MasterDetailPage)Application.Current.MainPage).Detail.Navigation.PushAsync(page));
-            Assert.IsType<ToolbarRender>(Platform.GetRenderer(page));
-            return Platform.GetRenderer(view);
+            var renderer = TestApp.Show<IVisualElementRenderer>(view);
+            Assert.IsType<ToolbarRender>(Platform.GetRenderer((Page)view.Parent));
+            return renderer;
         }
 
         static T Native<T>(View view) => (T)(object)Show(view).ViewGroup.GetChildAt(0);

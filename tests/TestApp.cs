@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using StandIn;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -17,6 +20,17 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         {
             Directory.CreateDirectory(Home);
             Environment.SetEnvironmentVariable("HOME", Home);
+        }
+
+        // Starts the app, pushes a page holding the view and gives the renderer the platform made for it.
+        internal static T Show<T>(View view)
+        {
+            Launcher.Host.Start();
+            var nav = (NavigationPage)((FlyoutPage)Application.Current.MainPage).Detail;
+            MainThread.Send(() => nav.PushAsync(new ContentPage { Content = view }));
+            MainThread.Send(() => { });
+            MainThread.Send(() => { });
+            return (T)Platform.GetRenderer(view);
         }
     }
 }

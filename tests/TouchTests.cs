@@ -17,16 +17,6 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
 {
     public class TouchTests
     {
-        internal static T Show<T>(View view)
-        {
-            Launcher.Host.Start();
-            var nav = (NavigationPage)((FlyoutPage)Xamarin.Forms.Application.Current.MainPage).Detail;
-            MainThread.Send(() => nav.PushAsync(new ContentPage { Content = view }));
-            MainThread.Send(() => { });
-            MainThread.Send(() => { });
-            return (T)Platform.GetRenderer(view);
-        }
-
         static void Touch(IVisualElementRenderer r, MotionEventActions action, float x) => MainThread.Send(() => FormsHost.Touch(r, MotionEvent.Obtain(action, x, x)));
 
         static SKBitmap Pixels(Bitmap bitmap)
@@ -38,7 +28,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
 
         static ViewGroup Red(View view)
         {
-            var r = Show<IVisualElementRenderer>(view).ViewGroup;
+            var r = TestApp.Show<IVisualElementRenderer>(view).ViewGroup;
             r.SetBackgroundColor(Android.Graphics.Color.ParseColor("#FF0000"));
             return r;
         }
@@ -49,7 +39,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         public void LongTouchTellsLongFromShortPress(bool hold)
         {
             var got = new List<bool>();
-            var r = Show<IVisualElementRenderer>(new Especialmage { EventChange = got.Add });
+            var r = TestApp.Show<IVisualElementRenderer>(new Especialmage { EventChange = got.Add });
             int vibrations = AndroidDevice.Printed.Count(l => l == "Vibrate: 200 ms");
             Touch(r, MotionEventActions.Down, 1);
             SpinWait.SpinUntil(() => got.Count > 0 || !hold, 5000);
@@ -62,7 +52,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         public void DancerFollowsRawDragInDensityUnits()
         {
             var dancer = new DancerControl();
-            var r = Show<IVisualElementRenderer>(dancer);
+            var r = TestApp.Show<IVisualElementRenderer>(dancer);
             Touch(r, MotionEventActions.Down, 10);
             Touch(r, MotionEventActions.Move, 100);
             Assert.Equal((30.0, 30.0, 0.7), (dancer.TranslationX, dancer.TranslationY, dancer.Opacity));
