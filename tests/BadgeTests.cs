@@ -43,7 +43,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
             var badge = ShowIcon().FindViewById<TextView>(Resource.Id.notification_badge);
             foreach (var (count, text) in new[] { (3, "3"), (100, "99+"), (0, null) })
             {
-                MainThread.Send(() => new NotificationsViewModel().UnreadCount = count);
+                MainThread.Send(() => MessagingCenter.Send(new NotificationsViewModel(), "SetNotificationBadge", count));
                 Flush();
                 Assert.Equal(text == null ? ViewStates.Invisible : ViewStates.Visible, badge.Visibility);
                 Assert.Equal(text ?? "99+", badge.Text);

@@ -14,8 +14,6 @@ namespace AndroidX.Core.Content
 {
     public class ContextCompat
     {
-        public static Drawable GetDrawable(Context context, int id) => context.GetDrawable(id);
-
         public static Permission CheckSelfPermission(Context context, string permission)
         {
             lock (AndroidDevice.GrantedPermissions)

@@ -1,8 +1,6 @@
-// Stand-in for Xamarin.Google.Android.Material (Snackbar, TabLayout): a shown snackbar prints one line and keeps its action for StandIn.FormsHost.PressSnackbarAction.
+// Stand-in for Xamarin.Google.Android.Material (Snackbar): a shown snackbar prints one line and keeps its action for StandIn.FormsHost.PressSnackbarAction.
 using System;
-using Android.Content;
 using Android.Views;
-using Android.Widget;
 using StandIn;
 
 namespace Google.Android.Material.Snackbar
@@ -29,13 +27,5 @@ namespace Google.Android.Material.Snackbar
             FormsHost.Snackbar = this;
             AndroidDevice.Print("Snackbar: " + Text + (Click == null ? "" : $" [{ActionText}]"));
         }
-    }
-}
-
-namespace Google.Android.Material.Tabs
-{
-    public class TabLayout : FrameLayout
-    {
-        public TabLayout(Context context) : base(context) { }
     }
 }

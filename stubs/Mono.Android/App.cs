@@ -64,8 +64,7 @@ namespace Android.App
     public enum Result
     {
         Canceled = 0,
-        Ok = -1,
-        FirstUser = 1
+        Ok = -1
     }
 
     public partial class Activity : ContextThemeWrapper
@@ -79,7 +78,6 @@ namespace Android.App
 
         public void SetTheme(int resid) => ThemeResId = resid;
         public void SetContentView(View view) => content = view;
-        public void SetContentView(int layoutResId) => content = LayoutInflater.From(this).Inflate(layoutResId, null);
         public T FindViewById<T>(int id) where T : View => content?.FindViewById<T>(id);
         public void StartActivityForResult(Intent intent, int requestCode) => AndroidDevice.Start(intent, requestCode);
         public void InvalidateOptionsMenu() { }

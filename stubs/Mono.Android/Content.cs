@@ -136,8 +136,7 @@ namespace Android.Content
     public enum DialogButtonType
     {
         Positive = -1,
-        Negative = -2,
-        Neutral = -3
+        Negative = -2
     }
 
     public partial class DialogClickEventArgs : EventArgs
@@ -207,7 +206,6 @@ namespace Android.Content.PM
     [Flags]
     public enum PackageInfoFlags
     {
-        None = 0
     }
 
     public partial class PackageManager : Java.Lang.Object
@@ -253,7 +251,6 @@ namespace Android.Content.Res
 
     public partial class AssetManager : Java.Lang.Object
     {
-        public Stream Open(string fileName) => System.IO.File.OpenRead(PathOf(fileName));
         internal string PathOf(string fileName) => System.IO.Path.Combine(AppContext.BaseDirectory, "Assets", fileName);
     }
 }

@@ -10,7 +10,6 @@ namespace Android.Graphics
         internal Bitmap(SKBitmap sk) => Sk = sk;
         public int Width => Sk.Width;
         public int Height => Sk.Height;
-        public bool IsRecycled => Sk == null;
         public void Recycle()
         {
             Sk?.Dispose();
@@ -141,8 +140,7 @@ namespace Android.Graphics
 
         public enum Direction
         {
-            Cw,
-            Ccw
+            Cw
         }
     }
 
@@ -157,7 +155,6 @@ namespace Android.Graphics
     {
         public enum Mode
         {
-            SrcOver,
             SrcIn,
             Multiply
         }
@@ -243,7 +240,6 @@ namespace Android.Graphics.Drawables
 
     public enum ShapeType
     {
-        Rectangle = 0,
-        Oval = 1
+        Rectangle = 0
     }
 }

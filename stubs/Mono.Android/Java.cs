@@ -119,7 +119,6 @@ namespace Java.Net
 
     public partial class InetAddress : Java.Lang.Object
     {
-        public string HostAddress { get; set; }
     }
 }
 
@@ -127,6 +126,6 @@ namespace Java.Util.Concurrent
 {
     public enum TimeUnit
     {
-        Nanoseconds, Microseconds, Milliseconds, Seconds
+        Nanoseconds, Microseconds, Milliseconds
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Mono.Android's Javax.Net and Javax.Net.Ssl: factories make unconnected SSLSockets that keep their enabled protocols (before API 20 only SSLv3 and TLSv1, as on those devices).
+// Stand-in for Mono.Android's Javax.Net and Javax.Net.Ssl: factories make unconnected SSLSockets for a host and port (the overloads nothing calls throw) that keep their enabled protocols (before API 20 only SSLv3 and TLSv1, as on those devices).
+using System;
 using Java.Net;
 
 namespace Javax.Net
@@ -6,9 +7,9 @@ namespace Javax.Net
     public abstract partial class SocketFactory : Java.Lang.Object
     {
         public abstract Socket CreateSocket(string host, int port);
-        public abstract Socket CreateSocket(string host, int port, InetAddress localHost, int localPort);
-        public abstract Socket CreateSocket(InetAddress host, int port);
-        public abstract Socket CreateSocket(InetAddress address, int port, InetAddress localAddress, int localPort);
+        public virtual Socket CreateSocket(string host, int port, InetAddress localHost, int localPort) => throw new NotSupportedException();
+        public virtual Socket CreateSocket(InetAddress host, int port) => throw new NotSupportedException();
+        public virtual Socket CreateSocket(InetAddress address, int port, InetAddress localAddress, int localPort) => throw new NotSupportedException();
     }
 }
 
@@ -16,23 +17,15 @@ namespace Javax.Net.Ssl
 {
     public abstract partial class SSLSocketFactory : Javax.Net.SocketFactory
     {
-        public static SSLSocketFactory Default { get; } = new Factory("TLSv1.2");
-        public abstract string[] GetDefaultCipherSuites();
-        public abstract string[] GetSupportedCipherSuites();
-        public abstract Socket CreateSocket(Socket s, string host, int port, bool autoClose);
+        public virtual string[] GetDefaultCipherSuites() => throw new NotSupportedException();
+        public virtual string[] GetSupportedCipherSuites() => throw new NotSupportedException();
+        public virtual Socket CreateSocket(Socket s, string host, int port, bool autoClose) => throw new NotSupportedException();
 
         internal class Factory : SSLSocketFactory
         {
             readonly string protocol;
             public Factory(string protocol) => this.protocol = protocol;
-            SSLSocket Make(string host, int port) => new SSLSocket(host, port, protocol);
-            public override string[] GetDefaultCipherSuites() => new[] { "TLS_AES_128_GCM_SHA256", "TLS_AES_256_GCM_SHA384" };
-            public override string[] GetSupportedCipherSuites() => GetDefaultCipherSuites();
-            public override Socket CreateSocket(Socket s, string host, int port, bool autoClose) => Make(host, port);
-            public override Socket CreateSocket(string host, int port) => Make(host, port);
-            public override Socket CreateSocket(string host, int port, InetAddress localHost, int localPort) => Make(host, port);
-            public override Socket CreateSocket(InetAddress host, int port) => Make(host.HostAddress, port);
-            public override Socket CreateSocket(InetAddress address, int port, InetAddress localAddress, int localPort) => Make(address.HostAddress, port);
+            public override Socket CreateSocket(string host, int port) => new SSLSocket(host, port, protocol);
         }
     }
 

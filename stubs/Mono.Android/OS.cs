@@ -50,7 +50,6 @@ namespace Android.OS
         public ICollection<string> KeySet() => Map.Keys;
         public object Get(string key) => Map.GetValueOrDefault(key);
         public string GetString(string key) => Get(key) as string;
-        public void PutString(string key, string value) => Map[key] = value;
         public override string ToString() => "Bundle[{" + string.Join(", ", Map.Select(p => $"{p.Key}={(p.Value is string[] a ? "[" + string.Join(", ", a) + "]" : p.Value)}")) + "}]";
     }
 
@@ -147,7 +146,6 @@ namespace Android.Util
 
     public enum ComplexUnitType
     {
-        Px = 0,
         Dip = 1,
         Sp = 2,
         Pt = 3

@@ -251,7 +251,6 @@ namespace Android.Views
     public enum GravityFlags
     {
         CenterHorizontal = 1,
-        CenterVertical = 16,
         Center = 17
     }
 

@@ -20,7 +20,6 @@ namespace Android.Widget
         public float LetterSpacing { get; set; }
         public GravityFlags Gravity { get; set; }
         public IKeyListener KeyListener { get; set; }
-        public InputTypes InputType { get; set; }
         public ComplexUnitType TextSizeUnit { get; private set; }
         public float TextSize { get; private set; }
         public Color TextColor { get; private set; }
@@ -36,9 +35,8 @@ namespace Android.Widget
             get => text;
             set
             {
-                var before = text.Length;
                 text = value ?? "";
-                TextChanged?.Invoke(this, new TextChangedEventArgs(text, 0, before, text.Length));
+                TextChanged?.Invoke(this, new TextChangedEventArgs());
             }
         }
 
@@ -126,17 +124,11 @@ namespace Android.Text
     [Flags]
     public enum InputTypes
     {
-        ClassText = 1,
         ClassNumber = 2
     }
 
     public partial class TextChangedEventArgs : EventArgs
     {
-        public TextChangedEventArgs(string text, int start, int before, int after) => (Text, Start, BeforeCount, AfterCount) = (text, start, before, after);
-        public string Text { get; }
-        public int Start { get; }
-        public int BeforeCount { get; }
-        public int AfterCount { get; }
     }
 }
 

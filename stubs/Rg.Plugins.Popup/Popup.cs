@@ -31,8 +31,6 @@ namespace Rg.Plugins.Popup.Contracts
 
         Task PushAsync(PopupPage page, bool animate = true);
 
-        Task PopAsync(bool animate = true);
-
         Task RemovePageAsync(PopupPage page, bool animate = true);
     }
 }
@@ -56,8 +54,6 @@ namespace Rg.Plugins.Popup.Services
                 page.SendAppearing();
                 return Task.CompletedTask;
             }
-
-            public Task PopAsync(bool animate = true) => RemovePageAsync(stack[stack.Count - 1], animate);
 
             public Task RemovePageAsync(PopupPage page, bool animate = true)
             {

@@ -32,18 +32,11 @@ namespace Xamarin.Forms.Platform.Android
         {
             Application.Current = application;
             MessagingCenter.Unsubscribe<Page, AlertArguments>(alerts, Page.AlertSignalName);
-            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(alerts, Page.ActionSheetSignalName);
             MessagingCenter.Subscribe<Page, AlertArguments>(alerts, Page.AlertSignalName, (p, a) =>
             {
                 var yes = FormsHost.AlertAnswer && a.Accept != null;
                 AndroidDevice.Print($"Alert: {a.Title}: {a.Message} [{a.Cancel}{(a.Accept == null ? "" : " | " + a.Accept)}] -> {(yes ? a.Accept : a.Cancel)}");
                 a.SetResult(yes);
-            });
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(alerts, Page.ActionSheetSignalName, (p, a) =>
-            {
-                var choice = FormsHost.ActionSheetAnswer ?? a.Buttons.FirstOrDefault() ?? a.Cancel;
-                AndroidDevice.Print($"Action sheet: {a.Title} [{string.Join(" | ", a.Buttons.Append(a.Cancel))}] -> {choice}");
-                a.SetResult(choice);
             });
             application.PropertyChanged += (s, e) =>
             {

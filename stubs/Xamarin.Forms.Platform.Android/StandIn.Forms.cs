@@ -1,4 +1,4 @@
-// Host side of the Forms platform, AndroidX, Material and Play services stand-ins (not a real API): the user's answers, the shown dialog and snackbar to press, layout and touch of renderers.
+// Host side of the Forms platform, AndroidX, Material and Play services stand-ins (not a real API): the user's answers, the shown dialog and snackbar to press, touch of renderers.
 using System.Collections.Generic;
 using Android.Content;
 using Android.Views;
@@ -11,7 +11,6 @@ namespace StandIn
     public static class FormsHost
     {
         public static bool AlertAnswer = true;
-        public static string ActionSheetAnswer;
         public static int PlayServicesStatus;
         public static readonly HashSet<string> RationalePermissions = new HashSet<string>();
         public static AlertDialog Dialog { get; internal set; }
@@ -36,7 +35,6 @@ namespace StandIn
             bar.Click?.Invoke(bar.View);
         }
 
-        public static void Layout(IVisualElementRenderer renderer, int width, int height) => Platform.Place(renderer, 0, 0, width, height);
         public static bool Touch(IVisualElementRenderer renderer, MotionEvent e) => renderer.ViewGroup.DispatchTouchEvent(e);
     }
 }

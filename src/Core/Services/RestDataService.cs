@@ -8,18 +8,11 @@ using Xamarin.Forms;
 
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Services
 {
-    public interface IRestDataService
-    {
-        Task<TResponse> Get<TRequest, TResponse>(CancellationTokenSource cts, TRequest request, string endpoint, string baseUrl)
-            where TRequest : RestRequest
-            where TResponse : ExpenseRestResponse, new();
-    }
-
     /// <summary>
     /// Calls the REST client and reads the answer: a JSON body is deserialized, any other body
     /// (a picture, a document) goes into FileBytes. Meta carries the HTTP status.
     /// </summary>
-    public class RestDataService : IRestDataService
+    public class RestDataService
     {
         public async Task<TResponse> Get<TRequest, TResponse>(CancellationTokenSource cts, TRequest request, string endpoint, string baseUrl)
             where TRequest : RestRequest

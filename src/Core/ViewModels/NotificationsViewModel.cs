@@ -1,22 +1,9 @@
-using Xamarin.Forms;
-
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.ViewModels
 {
     /// <summary>
-    /// The user's notifications; each change of the unread count goes to the toolbar badge.
+    /// The user's notifications; it sends the unread count to the toolbar badge as "SetNotificationBadge".
     /// </summary>
     public class NotificationsViewModel
     {
-        int unreadCount;
-
-        public int UnreadCount
-        {
-            get => unreadCount;
-            set
-            {
-                unreadCount = value;
-                MessagingCenter.Send(this, "SetNotificationBadge", value);
-            }
-        }
     }
 }

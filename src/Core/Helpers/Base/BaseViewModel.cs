@@ -23,7 +23,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Helpers.Base
         /// </summary>
         public static BaseViewModel Instance => instance ?? new BaseViewModel();
 
-        public IRestDataService RestDataService { get; } = new RestDataService();
+        public RestDataService RestDataService { get; } = new RestDataService();
 
         public CancellationTokenSource CancellationTokenSource { get; } = new CancellationTokenSource();
 

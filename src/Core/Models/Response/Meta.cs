@@ -4,8 +4,6 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Models.Response
     {
         public int Code { get; set; }
 
-        public string Message { get; set; }
-
         public bool IsSuccess() => Code >= 200 && Code < 300;
     }
 }
