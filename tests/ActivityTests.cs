@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using Android.App;
 using Android.Content;
-using Android.Runtime;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Services;
 using Plugin.CurrentActivity;
 using StandIn;
@@ -38,7 +37,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
                 Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(kept[1]));
                 Assert.Contains(Log(), l => l.StartsWith("alert: Archivo compartido: Haz compartido un  " + ext));
             }
-            var pdf = Write("a.pdf", 100);
+            var pdf = Write("a.pdf", 2097152);
             Host.Start(Host.FileIntent(Intent.ActionView, pdf, "application/pdf"));
             Kept(pdf, "pdf");
             var txt = Write("b.txt", 50);
@@ -48,7 +47,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
 
         [Theory]
         [InlineData("image/png", 100, "Imposible adjuntar")]
-        [InlineData("application/pdf", 3 << 20, "Archivo demasiado grande")]
+        [InlineData("application/pdf", 2097153, "Archivo demasiado grande")]
         public void RefusedFileIsNotKept(string mime, int size, string alert)
         {
             var temp = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Temp"));
@@ -86,11 +85,15 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         }
 
         [Fact]
-        public void BackPopsPageThenMovesTaskToBack()
+        public void BackClosesMenuThenPopsPageThenMovesTaskToBack()
         {
             var activity = Host.Start();
-            var nav = (NavigationPage)((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail;
+            var root = (MasterDetailPage)Xamarin.Forms.Application.Current.MainPage;
+            var nav = (NavigationPage)root.Detail;
             MainThread.Send(() => nav.PushAsync(new ContentPage()));
+            MainThread.Send(() => root.IsPresented = true);
+            Host.Event("back");
+            Assert.Equal((false, 2), (root.IsPresented, nav.Navigation.NavigationStack.Count));
             Host.Event("back");
             Assert.Single(nav.Navigation.NavigationStack);
             Assert.False(activity.MovedToBack);
@@ -130,13 +133,19 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void UnhandledExceptionGoesToInsightsWhenInitialized(bool initialized)
+        public void UncaughtExceptionGoesToInsightsWhenInitializedThenEndsTheProcess(bool initialized)
         {
-            Host.Start();
-            Plugins.InsightsInitialized = initialized;
-            try { AndroidEnvironment.RaiseThrowable(new InvalidOperationException("boom")); }
-            finally { Plugins.InsightsInitialized = false; }
-            Assert.Equal(initialized, Log().Contains("Insights Warning: InvalidOperationException: boom"));
+            int exit = 0;
+            (AndroidDevice.KillProcess, Plugins.InsightsInitialized) = (code => exit = code, initialized);
+            try
+            {
+                Host.Start(Host.FileIntent(Intent.ActionSend, "/no/such/file.pdf", "application/pdf"));
+                Assert.True(SpinWait.SpinUntil(() => exit == 1, 5000));
+            }
+            finally { (AndroidDevice.KillProcess, Plugins.InsightsInitialized) = (Environment.Exit, false); }
+            var log = Log().ToList();
+            var (insights, fatal) = (log.FindIndex(l => l.StartsWith("Insights Warning: DirectoryNotFoundException")), log.FindIndex(l => l.StartsWith("FATAL EXCEPTION: System.IO.DirectoryNotFoundException")));
+            Assert.True(fatal >= 0 && (initialized ? insights >= 0 && insights < fatal : insights < 0));
         }
 
         [Fact]

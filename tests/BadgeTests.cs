@@ -1,11 +1,14 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
+using OBRIVIK.MOB.COM.Rest.Abstractions;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Contracts;
+using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Helpers.Configuration;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Models.Object;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.ViewModels;
 using StandIn;
@@ -41,13 +44,29 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         public void SetNotificationBadgeShowsCountLimitOrNothing()
         {
             var badge = ShowIcon().FindViewById<TextView>(Resource.Id.notification_badge);
-            foreach (var (count, text) in new[] { (3, "3"), (100, "99+"), (0, null) })
+            var max = Config.MaxBadgeCount;
+            foreach (var (count, text) in new[] { (max, max.ToString()), (max + 1, "99+"), (0, null) })
             {
                 MainThread.Send(() => MessagingCenter.Send(new NotificationsViewModel(), "SetNotificationBadge", count));
                 Flush();
                 Assert.Equal(text == null ? ViewStates.Invisible : ViewStates.Visible, badge.Visibility);
                 Assert.Equal(text ?? "99+", badge.Text);
             }
+        }
+
+        [Fact]
+        public void BadgeJobClearsBadgeWhenServerIsUnreachable()
+        {
+            Launcher.Host.Start();
+            var client = DependencyService.Get<IClient>();
+            client.NumberOfRetries = 0;
+            Plugins.BadgeCount = 5;
+            try
+            {
+                Launcher.Host.Start();
+                Assert.True(SpinWait.SpinUntil(() => Plugins.BadgeCount == 0, 5000));
+            }
+            finally { client.NumberOfRetries = null; }
         }
 
         [Fact]

@@ -64,10 +64,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         [Fact]
         public void CustomPickerUsesMontserratAndCardIsTransparent()
         {
-            var p = new CustomPicker();
-            var c = Native<EditText>(p);
+            var c = Native<EditText>(new CustomPicker { IsCardPicker = true });
             Assert.Equal("Montserrat", c.Typeface.FamilyName);
-            MainThread.Send(() => p.IsCardPicker = true);
             Assert.Equal(Color.Transparent.ToAndroid(), Assert.IsType<ColorDrawable>(c.Background).Color);
         }
 
@@ -79,17 +77,18 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         }
 
         [Fact]
-        public void FancySwitchFollowsToggleWithTrackSize()
+        public void FancySwitchFollowsToggleAndTapWithTrackSize()
         {
             var s = new FancySwitch { OnThumb = "ic_toolbar", OffThumb = "ic_toolbar", OnBackImage = "ic_toolbar_badge", OffBackImage = "ic_toolbar" };
-            var c = Native<CompoundButton>(s);
-            foreach (var on in new[] { true, false })
-            {
-                MainThread.Send(() => s.IsToggled = on);
-                Assert.Equal((on, 24, 24, 24), (c.Checked, c.SwitchMinWidth, c.MinWidth, c.MinHeight));
-                Assert.NotNull(c.ThumbDrawable);
-                Assert.NotNull(c.TrackDrawable);
-            }
+            var r = Show(s);
+            var c = (CompoundButton)r.ViewGroup.GetChildAt(0);
+            MainThread.Send(() => s.IsToggled = true);
+            Assert.Equal((true, 24, 24, 24), (c.Checked, c.SwitchMinWidth, c.MinWidth, c.MinHeight));
+            foreach (var action in new[] { MotionEventActions.Down, MotionEventActions.Up })
+                MainThread.Send(() => FormsHost.Touch(r, MotionEvent.Obtain(action, 1, 1)));
+            Assert.Equal((false, false, 24), (s.IsToggled, c.Checked, c.SwitchMinWidth));
+            Assert.NotNull(c.ThumbDrawable);
+            Assert.NotNull(c.TrackDrawable);
         }
 
         [Fact]

@@ -90,6 +90,20 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         }
 
         [Fact]
+        public async Task CancelledCallEndsWithoutWaitingForTheAnswer()
+        {
+            using var answered = new ManualResetEventSlim();
+            answer = p => { answered.Wait(10000); return (200, "text/plain", "late"); };
+            Launcher.Host.Start();
+            var cts = new CancellationTokenSource(300);
+            var call = DependencyService.Get<IClient>().Get(Url, null, cts);
+            var done = await Task.WhenAny(call, Task.Delay(5000));
+            answered.Set();
+            Assert.Same(call, done);
+            await Assert.ThrowsAsync<TaskCanceledException>(() => call);
+        }
+
+        [Fact]
         public async Task MissingRequiredValueThrowsBeforeAnyCall()
         {
             Launcher.Host.Start();
@@ -123,8 +137,9 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
             var image = new ImageCircle();
             DependencyService.Get<IImageDownloader>().SeUserImage(new BaseViewModel(), image, "7");
             var jpeg = Encoding.Latin1.GetBytes("\xFF\xD8new");
-            SpinWait.SpinUntil(() => File.ReadAllBytes(file).SequenceEqual(jpeg), 5000);
-            MainThread.Send(() => { });
+            // The app writes the cache and sets the picture on the main thread, so it is read there.
+            byte[] Cached() { byte[] b = null; MainThread.Send(() => b = File.ReadAllBytes(file)); return b; }
+            SpinWait.SpinUntil(() => Cached().SequenceEqual(jpeg), 5000);
             var shown = new MemoryStream();
             (await ((StreamImageSource)image.ImageSrc).Stream(default)).CopyTo(shown);
             Assert.Equal(jpeg, File.ReadAllBytes(file));

@@ -40,16 +40,17 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
             url.OpenAppUrl("https://x.mx", "app://open");
             url.OpenAppShareMessage(new SharedMessage { Mail = "a@b.mx", Subject = "s", Body = "b" });
             url.OpenMapsUrl(MapNavigationType.GoogleMaps, pin);
-            AndroidDevice.Unhandled.Add("https");
             url.OpenMapsUrl(MapNavigationType.Waze, pin);
-            AndroidDevice.Unhandled.Remove("https");
+            AndroidDevice.Unhandled.Add("waze");
+            url.OpenMapsUrl(MapNavigationType.Waze, pin);
+            AndroidDevice.Unhandled.Remove("waze");
             MainThread.Send(url.OpenGpsSettingURL);
             FormsHost.RationalePermissions.Add(Perm.AccessFineLocation);
             url.RequestGPSPermission();
 
-            Assert.Equal(new[] { "app://open", "mailto:a@b.mx?subject=s&body=b", "google.navigation:q=19.5,-99.25&mode=d", "market://details?id=com.waze", null },
+            Assert.Equal(new[] { "app://open", "mailto:a@b.mx?subject=s&body=b", "google.navigation:q=19.5,-99.25&mode=d", "waze://?ll=19.5,-99.25&navigate=yes", "market://details?id=com.waze", null },
                 AndroidDevice.StartedIntents.Select(i => i.Intent.Data?.ToString()));
-            Assert.Equal((Android.Provider.Settings.ActionLocationSourceSettings, 1711), (AndroidDevice.StartedIntents[4].Intent.Action, AndroidDevice.StartedIntents[4].RequestCode));
+            Assert.Equal((Android.Provider.Settings.ActionLocationSourceSettings, 1711), (AndroidDevice.StartedIntents[5].Intent.Action, AndroidDevice.StartedIntents[5].RequestCode));
             Assert.Contains("Permissions granted (request 1): " + Perm.AccessFineLocation, AndroidDevice.Printed);
         }
 
@@ -117,6 +118,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         public void CryptRoundTripsStringsAndObjects()
         {
             var crypt = Get<ICrypt>();
+            // openssl enc -aes-256-cbc with KeyTicket and IvTicket of Config-Prod.json
+            Assert.Equal(("45ua6uhl2qS4lNx5vT3Q+g==", "ticket 1"), (crypt.Encrypt("ticket 1"), crypt.Decrypt("45ua6uhl2qS4lNx5vT3Q+g==")));
             foreach (var sso in new[] { false, true })
                 Assert.Equal("ticket 1", crypt.Decrypt(crypt.Encrypt("ticket 1", sso), sso));
             Assert.NotEqual(crypt.Encrypt("ticket 1"), crypt.Encrypt("ticket 1", true));

@@ -38,7 +38,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         }
 
         [Fact]
-        public void TouchesPostponeTheAlert()
+        public void TouchesPostponeTheAlertAndATapClosesIt()
         {
             Host.Start();
             var (alert, expiry) = (Config.SessionAlertTime, Config.SessionTime);
@@ -50,12 +50,9 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
                 Assert.False(AlertShown);
                 Assert.True(SpinWait.SpinUntil(() => AlertShown, 5000));
             }
-            finally
-            {
-                (Config.SessionAlertTime, Config.SessionTime) = (alert, expiry);
-                Host.Event("touch");
-                MainThread.Send(InactivityPopUp.Instance.ClosePopUp);
-            }
+            finally { (Config.SessionAlertTime, Config.SessionTime) = (alert, expiry); }
+            Host.Event("touch");
+            Assert.False(AlertShown);
         }
     }
 }

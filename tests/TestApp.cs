@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using StandIn;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -19,6 +20,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         internal static void PointHomeAtTemp()
         {
             Directory.CreateDirectory(Home);
+            // Each start's badge job holds a pool thread while it retries the absent server; a device runs one app, the tests start dozens.
+            ThreadPool.SetMinThreads(64, 64);
             Environment.SetEnvironmentVariable("HOME", Home);
         }
 

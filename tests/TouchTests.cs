@@ -28,9 +28,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
 
         static ViewGroup Red(View view)
         {
-            var r = TestApp.Show<IVisualElementRenderer>(view).ViewGroup;
-            r.SetBackgroundColor(Android.Graphics.Color.ParseColor("#FF0000"));
-            return r;
+            view.BackgroundColor = Xamarin.Forms.Color.Red;
+            return TestApp.Show<IVisualElementRenderer>(view).ViewGroup;
         }
 
         [Theory]
@@ -71,7 +70,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         }
 
         [Fact]
-        public void DragShadowIsTwiceTheViewAndDrawsIt()
+        public void DragShadowIsTwiceTheViewAndDrawsItTinted()
         {
             var r = Red(new BoxView());
             var shadow = new MyDragShadowBuilder(r);
@@ -80,7 +79,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
             Assert.Equal((r.Width * 2, r.Height * 2, r.Width - 552, r.Height / 2 + 52), (size.X, size.Y, touch.X, touch.Y));
             var bitmap = Bitmap.CreateBitmap(size.X, size.Y, Bitmap.Config.Argb8888);
             MainThread.Send(() => shadow.OnDrawShadow(new Canvas(bitmap)));
-            Assert.Equal(SKColors.Red, Pixels(bitmap).GetPixel(r.Width / 2, r.Height / 2));
+            Assert.Equal(new SKColor(0x4E, 0, 0), Pixels(bitmap).GetPixel(r.Width / 2, r.Height / 2));
         }
     }
 }

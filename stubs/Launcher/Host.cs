@@ -5,6 +5,7 @@ using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
+using Android.Views;
 using OBRIVIK.MOBILE.TICKET.XAM.V2.Droid;
 using StandIn;
 
@@ -34,6 +35,12 @@ namespace Launcher
             return action == Intent.ActionSend ? new Intent(action).SetType(mime).PutExtra(Intent.ExtraStream, uri) : new Intent(action).SetDataAndType(uri, mime);
         }
 
+        static void Tap(float x, float y)
+        {
+            Activity.DispatchTouchEvent(MotionEvent.Obtain(MotionEventActions.Down, x, y));
+            Activity.DispatchTouchEvent(MotionEvent.Obtain(MotionEventActions.Up, x, y));
+        }
+
         // One host event; false ends the run.
         public static bool Event(string line)
         {
@@ -43,7 +50,7 @@ namespace Launcher
                 case null: break;
                 case "quit": return false;
                 case "back": MainThread.Send(Activity.OnBackPressed); break;
-                case "touch": MainThread.Send(Activity.OnUserInteraction); break;
+                case "touch": MainThread.Send(() => Tap(AndroidDevice.WidthPixels / 2, AndroidDevice.HeightPixels / 2)); break;
                 case "share": MainThread.Send(() => AndroidDevice.NewIntent(Activity, FileIntent(Intent.ActionSend, w[1], w[2]))); break;
                 case "result":
                     var data = w.Length > 3 ? new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(Path.GetFullPath(w[3])))) : null;

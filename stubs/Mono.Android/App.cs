@@ -70,6 +70,8 @@ namespace Android.App
     public partial class Activity : ContextThemeWrapper
     {
         View content;
+        // The windows that plugins put over the content (popup pages) get touches first.
+        internal Func<MotionEvent, bool> Overlay;
         public virtual Intent Intent { get; set; }
         public Window Window { get; } = new Window();
         public int ThemeResId { get; private set; }
@@ -116,7 +118,7 @@ namespace Android.App
         {
             if (ev.Action == MotionEventActions.Down)
                 OnUserInteraction();
-            return content?.DispatchTouchEvent(ev) ?? false;
+            return Overlay?.Invoke(ev) == true || (content?.DispatchTouchEvent(ev) ?? false);
         }
 
         protected virtual void OnCreate(Bundle savedInstanceState)

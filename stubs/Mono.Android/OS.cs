@@ -96,7 +96,10 @@ namespace Android.Runtime
             var args = new RaiseThrowableEventArgs(exception);
             UnhandledExceptionRaiser?.Invoke(null, args);
             if (!args.Handled)
+            {
                 AndroidDevice.Print($"FATAL EXCEPTION: {exception.GetType().FullName}: {exception.Message}");
+                AndroidDevice.KillProcess(1);
+            }
         }
     }
 

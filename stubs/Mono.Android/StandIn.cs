@@ -23,6 +23,8 @@ namespace StandIn
         public static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
         public static readonly Dictionary<string, string> GlobalSettings = new Dictionary<string, string>();
         public static readonly List<(Intent Intent, int RequestCode)> StartedIntents = new List<(Intent, int)>();
+        // What ends the app's process after a crash (tests may catch it).
+        public static Action<int> KillProcess = System.Environment.Exit;
 
         public static void Print(string line)
         {
@@ -89,7 +91,7 @@ namespace StandIn
             foreach (var a in queue.GetConsumingEnumerable())
             {
                 try { a(); }
-                catch (Exception e) { AndroidDevice.Print($"Main thread: uncaught {e.GetType().FullName}: {e.Message}"); }
+                catch (Exception e) { Android.Runtime.AndroidEnvironment.RaiseThrowable(e); }
             }
         }
 

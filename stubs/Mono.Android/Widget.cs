@@ -62,8 +62,30 @@ namespace Android.Widget
 
     public partial class CompoundButton : Button
     {
+        bool isChecked;
         public CompoundButton(Context context) : base(context) { }
-        public bool Checked { get; set; }
+        public event EventHandler<CheckedChangeEventArgs> CheckedChange;
+
+        public bool Checked
+        {
+            get => isChecked;
+            set
+            {
+                if (isChecked == value)
+                    return;
+                isChecked = value;
+                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+            }
+        }
+
+        // A click (down, then up on the button) toggles it.
+        public override bool OnTouchEvent(MotionEvent e)
+        {
+            if (e.Action == MotionEventActions.Up)
+                Checked = !Checked;
+            return true;
+        }
+
         public string TextOn { get; set; }
         public string TextOff { get; set; }
         public int SwitchMinWidth { get; set; }
@@ -71,6 +93,12 @@ namespace Android.Widget
         public Drawable TrackDrawable { get; private set; }
         public void SetThumbResource(int resId) => ThumbDrawable = Context.GetDrawable(resId);
         public void SetTrackResource(int resId) => TrackDrawable = Context.GetDrawable(resId);
+
+        public partial class CheckedChangeEventArgs : EventArgs
+        {
+            public CheckedChangeEventArgs(bool isChecked) => IsChecked = isChecked;
+            public bool IsChecked { get; }
+        }
     }
 
     public partial class ImageView : View

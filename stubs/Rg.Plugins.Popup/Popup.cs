@@ -1,18 +1,28 @@
-// Stand-in for Rg.Plugins.Popup: PopupNavigation keeps the PopupStack, raises the pages' appearing/disappearing and prints each change.
+// Stand-in for Rg.Plugins.Popup: PopupNavigation keeps the PopupStack, raises the pages' appearing/disappearing and prints each change; the top page takes the activity's touches and a tap on it closes it when CloseWhenBackgroundIsClicked.
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Android.App;
 using Android.Content;
+using Android.Views;
 using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
 using StandIn;
 
 namespace Rg.Plugins.Popup
 {
     public static class Popup
     {
-        public static void Init(Context context)
+        public static void Init(Context context) => ((Activity)context).Overlay = e =>
         {
-        }
+            var stack = PopupNavigation.Instance.PopupStack;
+            if (stack.Count == 0)
+                return false;
+            var page = stack[stack.Count - 1];
+            if (e.Action == MotionEventActions.Up && page.CloseWhenBackgroundIsClicked)
+                PopupNavigation.Instance.RemovePageAsync(page);
+            return true;
+        };
     }
 }
 
@@ -20,6 +30,7 @@ namespace Rg.Plugins.Popup.Pages
 {
     public class PopupPage : Xamarin.Forms.ContentPage
     {
+        public bool CloseWhenBackgroundIsClicked { get; set; } = true;
     }
 }
 

@@ -29,9 +29,10 @@ namespace Xamarin.Forms.Platform.Android
             }
             Element = (TElement)element;
             Platform.SetRenderer(element, this);
-            element.IsPlatformEnabled = true;
             element.PropertyChanged += OnElementPropertyChanged;
+            UpdateBackgroundColor();
             OnElementChanged(new ElementChangedEventArgs<TElement>(old, Element));
+            element.IsPlatformEnabled = true;
             if (!AutoPackage)
                 return;
             element.ChildAdded += ChildAdded;
@@ -46,6 +47,14 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (e.PropertyName is "X" or "Y" or "Width" or "Height")
                 UpdateLayout();
+            else if (e.PropertyName == VisualElement.BackgroundColorProperty.PropertyName)
+                UpdateBackgroundColor();
+        }
+
+        void UpdateBackgroundColor()
+        {
+            if (!Element.BackgroundColor.IsDefault || Background != null)
+                SetBackgroundColor(Element.BackgroundColor.ToAndroid());
         }
 
         public void UpdateLayout() => Platform.RequestLayout(this);
@@ -179,8 +188,14 @@ namespace Xamarin.Forms.Platform.Android
     {
         public SwitchRenderer(Context context) : base(context) { }
         public SwitchRenderer() { }
-        protected override CompoundButton CreateNativeControl() => new CompoundButton(Context);
         private protected override void Sync() => Control.Checked = Element.IsToggled;
+
+        protected override CompoundButton CreateNativeControl()
+        {
+            var control = new CompoundButton(Context);
+            control.CheckedChange += (s, e) => Element.IsToggled = e.IsChecked;
+            return control;
+        }
     }
 
     public class PickerRenderer : ViewRenderer<Picker, EditText>
@@ -211,6 +226,9 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
         protected override void OnElementChanged(ElementChangedEventArgs<FlyoutPage> e)
         {
             base.OnElementChanged(e);
+            if (e.OldElement != null)
+                ((IFlyoutPageController)e.OldElement).BackButtonPressed -= OnBackButtonPressed;
+            ((IFlyoutPageController)e.NewElement).BackButtonPressed += OnBackButtonPressed;
             if ((Context as FormsAppCompatActivity)?.Bar is Toolbar bar && !Enumerable.Range(0, bar.ChildCount).Any(i => bar.GetChildAt(i) is global::Android.Widget.ImageButton))
             {
                 var toggle = new global::Android.Widget.ImageButton(Context);
@@ -221,6 +239,13 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
                 };
                 bar.AddView(toggle);
             }
+        }
+
+        // Back with the menu open closes the menu.
+        void OnBackButtonPressed(object sender, BackButtonPressedEventArgs e)
+        {
+            if (Element.IsPresented)
+                (Element.IsPresented, e.Handled) = (false, true);
         }
 
         protected override void OnLayout(bool changed, int l, int t, int r, int b)

@@ -8,13 +8,15 @@ using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Models.Response;
 namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.ViewModels
 {
     /// <summary>
-    /// Data of the badge sync job: the pending counts from the server.
+    /// Data of the badge sync job: the pending counts from the server, or null when the call failed.
     /// </summary>
     public class BadgeViewModel : ISyncViewModel
     {
         public async Task<object> FetchData()
         {
-            return await BaseViewModel.Instance.RestDataService.Get<ExpenseRestRequest, GetBadgeResponse>(BaseViewModel.Instance.CancellationTokenSource, new ExpenseRestRequest(), Config.EndpointBadge, Config.UrlEdg);
+            var viewModel = BaseViewModel.Instance;
+            return await viewModel.RunSafeWithResult(() => viewModel.RestDataService.Get<ExpenseRestRequest, GetBadgeResponse>(
+                viewModel.CancellationTokenSource, new ExpenseRestRequest(), Config.EndpointBadge, Config.UrlEdg).Result);
         }
     }
 }

@@ -35,6 +35,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
 			// 1200×400 with the touch point at (48, 152).
 			outShadowSize.Set(Width * 2, Height * 2);
 			outShadowTouchPoint.Set(Width - 500 - CENTER_OFFSET, Height / 2 + CENTER_OFFSET);
+			// The tinted snapshot covers the view's area of the shadow.
+			shadow.SetBounds(0, 0, Width, Height);
 
 		}
 
