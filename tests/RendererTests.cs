@@ -84,8 +84,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
             var c = (CompoundButton)r.ViewGroup.GetChildAt(0);
             MainThread.Send(() => s.IsToggled = true);
             Assert.Equal((true, 24, 24, 24), (c.Checked, c.SwitchMinWidth, c.MinWidth, c.MinHeight));
-            foreach (var action in new[] { MotionEventActions.Down, MotionEventActions.Up })
-                MainThread.Send(() => FormsHost.Touch(r, MotionEvent.Obtain(action, 1, 1)));
+            TouchTests.Touch(r, MotionEventActions.Down, 1);
+            TouchTests.Touch(r, MotionEventActions.Up, 1);
             Assert.Equal((false, false, 24), (s.IsToggled, c.Checked, c.SwitchMinWidth));
             Assert.NotNull(c.ThumbDrawable);
             Assert.NotNull(c.TrackDrawable);

@@ -17,7 +17,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
 {
     public class TouchTests
     {
-        static void Touch(IVisualElementRenderer r, MotionEventActions action, float x) => MainThread.Send(() => FormsHost.Touch(r, MotionEvent.Obtain(action, x, x)));
+        internal static void Touch(IVisualElementRenderer r, MotionEventActions action, float x) => MainThread.Send(() => FormsHost.Touch(r, MotionEvent.Obtain(action, x, x)));
 
         static SKBitmap Pixels(Bitmap bitmap)
         {
