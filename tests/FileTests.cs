@@ -153,16 +153,18 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         {
             var path = Write(Path.Combine(Personal, "pic.png"), Image(20, 10, SKEncodedImageFormat.Png));
             var service = Get<IResizeImageService>();
-            void Check(Core.Models.ImageModel m)
+            void Check(Core.Models.ImageModel m, string name = "piclight.png")
             {
-                Assert.Equal((Personal + "/", "piclight.png", (20, 10)), (m.ImagePath, m.ImageName, Size(m.ImageBytes)));
-                Assert.Equal(m.ImageBytes, File.ReadAllBytes(Path.Combine(Personal, "piclight.png")));
+                Assert.Equal((Personal + "/", name, (20, 10)), (m.ImagePath, m.ImageName, Size(m.ImageBytes)));
+                Assert.Equal(m.ImageBytes, File.ReadAllBytes(Path.Combine(Personal, name)));
             }
             var light = await service.ResizeImage(File.ReadAllBytes(path), path);
             Check(light);
             using (var bmp = SKBitmap.Decode(light.ImageBytes))
                 Assert.True(bmp.GetPixel(19, 9).Red > 240);
             Check(await service.ResizeImage(path));
+            foreach (var (n, l) in new[] { ("a.b.png", "a.blight.png"), ("pic", "piclight") })
+                Check(await service.ResizeImage(Image(20, 10), Path.Combine(Personal, n)), l);
         }
 
         [Fact]

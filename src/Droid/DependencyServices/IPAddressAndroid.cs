@@ -11,7 +11,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
             // Returns the first address the device host name resolves to, whatever its address
             // family.
             IPAddress[] addresses = Dns.GetHostAddresses(Dns.GetHostName());
-            if (addresses != null && addresses[0] != null)
+            if (addresses != null && addresses.Length > 0 && addresses[0] != null)
             {
                 return addresses[0].ToString();
             }

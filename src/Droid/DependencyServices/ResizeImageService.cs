@@ -17,10 +17,9 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
         /// </summary>
         public Task<ImageModel> ResizeImage(byte[] imageBytes, string imagePath)
         {
-            string[] splitedTexts = imagePath.Split('/').Last().Split('.');
-            string onlyImageName = splitedTexts[0];
-            string imageType = splitedTexts[1];
-            string replacedImageName = imagePath.Replace(onlyImageName + "." + imageType, "");
+            string onlyImageName = Path.GetFileNameWithoutExtension(imagePath);
+            string imageType = Path.GetExtension(imagePath);
+            string replacedImageName = imagePath.Substring(0, imagePath.LastIndexOf('/') + 1);
 
             Android.Graphics.Bitmap imageDecoded = Android.Graphics.BitmapFactory.DecodeByteArray(imageBytes, 0, imageBytes.Length);
             Android.Graphics.Bitmap tempBackground = Android.Graphics.Bitmap.CreateBitmap(imageDecoded.Width, imageDecoded.Height, imageDecoded.GetConfig());
@@ -33,7 +32,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
 
             using (MemoryStream streamBytes = new MemoryStream())
             {
-                string imageFilePath = replacedImageName + onlyImageName + "light." + imageType;
+                string imageFilePath = replacedImageName + onlyImageName + "light" + imageType;
                 using (FileStream fileCreating = new FileStream(imageFilePath, FileMode.Create))
                 {
                     tempBackground.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 50, fileCreating);
@@ -42,11 +41,13 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
                     streamBytes.Close();
                     fileCreating.Close();
                 }
+                imageDecoded.Recycle();
+                tempBackground.Recycle();
 
                 return Task.FromResult(new ImageModel
                 {
                     ImageBytes = streamBytes.ToArray(), ImagePath = replacedImageName,
-                    ImageName = onlyImageName + "light." + imageType
+                    ImageName = onlyImageName + "light" + imageType
                 });
             }
         }

@@ -18,7 +18,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
     public class SaveFileAndroid : ISaveFile
     {
         /// <summary>
-        /// Saves under Personal/MTE, replacing any file of the same name.
+        /// Saves under Personal/MTE, replacing any file of the same name, and returns its path, or an
+        /// empty string when the write fails.
         /// </summary>
         public string SaveFiles(string filename, byte[] bytes)
         {
@@ -39,11 +40,12 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
             try
             {
                 System.IO.File.WriteAllBytes(file.Path, bytes);
+                resultPath = file.Path;
             }
             catch (Exception)
             {
             }
-            return file.Path;
+            return resultPath;
         }
 
         public void OpenFile(string filePath, string filename)
@@ -56,20 +58,26 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
             switch (extension.ToLower())
             {
                 case ".doc":
-                case ".docx":
                     fileType = "application/msword";
+                    break;
+                case ".docx":
+                    fileType = "application/vnd.openxmlformats-officedocument.wordprocessingml.document";
                     break;
                 case ".pdf":
                     fileType = "application/pdf";
                     break;
                 case ".xls":
-                case ".xlsx":
                     fileType = "application/vnd.ms-excel";
+                    break;
+                case ".xlsx":
+                    fileType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
                     break;
                 case ".jpg":
                 case ".jpeg":
-                case ".png":
                     fileType = "image/jpeg";
+                    break;
+                case ".png":
+                    fileType = "image/png";
                     break;
                 default:
                     fileType = "*/*";
