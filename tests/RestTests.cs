@@ -31,6 +31,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
             [RestParameter("page")] public int? Page { get; set; }
             [RestHeader("X-Token")] public string Token { get; set; }
             [RestRequired] public string Name { get; set; }
+            [RestParameter("q")] public string Q { get; set; }
+            [RestParameter("at")] public DateTime? At { get; set; }
         }
 
         const string Url = "http://localhost:5080/api/t";
@@ -66,14 +68,24 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         [Theory]
         [InlineData(HttpMethod.GET, "GET /api/t?page=2 tok  ")]
         [InlineData(HttpMethod.POST, "POST /api/t?page=2 tok application/json {\"Name\":\"n\"}")]
-        public async Task CallSendsParametersHeadersAndBody(HttpMethod method, string sent)
+        [InlineData(HttpMethod.DELETE, "DELETE /api/t?page=2 tok application/json {\"Name\":\"n\"}")]
+        [InlineData(HttpMethod.PATCH, "PATCH /api/t?page=2 tok text/plain ", ContentType.Text)]
+        [InlineData(HttpMethod.PUT, "PUT /api/t?page=2&q=a%20b%26c%3Dd%2B%23&at=2024-01-02T03%3A04%3A05 tok application/x-www-form-urlencoded Name=a%20b%26c%3Dd%2B%23", ContentType.Form, "a b&c=d+#")]
+        public async Task CallSendsParametersHeadersAndBody(HttpMethod method, string sent, ContentType type = ContentType.Json, string q = null)
         {
-            answer = p => (200, "application/json", "{\"a\":1}");
+            answer = p => p == "/api/t" ? (200, null, "") : (200, "application/json", "{\"a\":1}");
             Launcher.Host.Start();
-            var r = await DependencyService.Get<IClient>().Execute(method, Url, new Req { Page = 2, Token = "tok", Name = "n" }, new CancellationTokenSource());
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("th-TH");
+            var cts = new CancellationTokenSource();
+            var r = await DependencyService.Get<IClient>().Execute(method, Url, new Req { Page = 2, Token = "tok", Name = q ?? "n", Q = q, At = q == null ? null : new DateTime(2024, 1, 2, 3, 4, 5), ContentType = type }, cts);
             Assert.Contains(sent, seen);
             Assert.Equal((HttpStatusCode.OK, "{\"a\":1}", ContentType.Json), (r.Code, r.Content, r.ContentType));
             Assert.Contains("X-Token: tok", r.Request);
+            // No request, so no body; the answer has no content type.
+            r = await DependencyService.Get<IClient>().Execute(method, Url, null, cts);
+            Assert.Contains($"{method} /api/t   ", seen);
+            Assert.Equal((HttpStatusCode.OK, ContentType.Octet), (r.Code, r.ContentType));
+            cts.Cancel();
         }
 
         [Fact]

@@ -62,29 +62,29 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Extensions
 
         /// <summary>
         /// Bools become "true"/"false". DateTime ends with its offset from "K": "Z" for UTC,
-        /// "+02:00" style for local, nothing for Unspecified. Other values use Convert.ToString
-        /// with the current culture.
+        /// "+02:00" style for local, nothing for Unspecified. Dates and other values use the
+        /// invariant culture.
         /// </summary>
         public static string ToStringParameter(this object obj)
         {
             return obj switch
             {
                 bool _ => Convert.ToString(obj).ToLower(),
-                DateTime dt => dt.ToString("yyyy-MM-ddTHH:mm:ssK"),
-                _ => Convert.ToString(obj)
+                DateTime dt => dt.ToString("yyyy-MM-ddTHH:mm:ssK", System.Globalization.CultureInfo.InvariantCulture),
+                _ => Convert.ToString(obj, System.Globalization.CultureInfo.InvariantCulture)
             };
         }
 
         /// <summary>
-        /// Joins RestParameterAttribute values as "?a=1&amp;b=x" in GetProperties order. It returns
-        /// an empty string when none are set, so the endpoint stays unchanged.
+        /// Joins RestParameterAttribute values, URL-encoded, as "?a=1&amp;b=x" in GetProperties
+        /// order. It returns an empty string when none are set, so the endpoint stays unchanged.
         /// </summary>
         public static string GetParameterString(this RestRequest obj)
         {
             string parameters = string.Empty, separator = string.Empty;
             foreach (var header in obj.GetAttributes<RestParameterAttribute>())
             {
-                parameters = $"{parameters}{separator}{header.Key}={header.Value}";
+                parameters = $"{parameters}{separator}{header.Key}={Uri.EscapeDataString(header.Value)}";
                 separator = "&";
             }
 
@@ -138,7 +138,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Extensions
         {
             endpoint = endpoint.Replace("http://", string.Empty).Replace("https://", string.Empty);
             var host = endpoint.Split('/')[0];
-            var url = endpoint.Replace(host, string.Empty);
+            var url = endpoint.Substring(host.Length);
             
             var request =
                 $"{Environment.NewLine}{method} {url}{Environment.NewLine}Host: {host}{Environment.NewLine}";
@@ -189,7 +189,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Extensions
         /// <summary>
         /// Builds a form body from plain properties only. Null values, JsonIgnore properties and
         /// any property carrying a BaseAttribute (headers, parameters) are skipped. The key is the
-        /// JsonProperty name when present, e.g. "title=x&amp;priority=2".
+        /// JsonProperty name when present; values are URL-encoded, e.g. "title=a%20b&amp;priority=2".
         /// </summary>
         public static string ToQueryParameterString(this RestRequest obj)
         {
@@ -229,7 +229,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Extensions
                         jsonPropertyName = jsonPropertyAttribute.PropertyName;
                     }
 
-                    request = $"{request}{separator}{jsonPropertyName}={valueObject.ToStringParameter()}";
+                    request = $"{request}{separator}{jsonPropertyName}={Uri.EscapeDataString(valueObject.ToStringParameter())}";
                     separator = "&";
                 }
             }
@@ -239,7 +239,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Extensions
 
         /// <summary>
         /// Explicit Bytes win, then Body. Only when both are null is a body generated: JSON for
-        /// Json, form text for Form. A null request gives null.
+        /// Json, form text for Form, empty for the others. A null request gives null.
         /// </summary>
         public static byte[] GetBodyOrDefault(this RestRequest restRequest)
         {
@@ -252,7 +252,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Extensions
                         ? Encoding.UTF8.GetBytes(restRequest.ToQueryParameterString()) :
                         restRequest.Bytes != null
                             ? restRequest.Bytes
-                            : Encoding.UTF8.GetBytes(restRequest.Body);
+                            : Encoding.UTF8.GetBytes(restRequest.Body ?? string.Empty);
             }
 
             return body;

@@ -75,7 +75,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.RestClient
             var tcs = new TaskCompletionSource<RestResponse>();
             // Cancellation only stops the wait on tcs; nothing here stops the call HttpCall has
             // already started.
-            cts.Token.Register(() => tcs.SetCanceled());
+            using var registration = cts.Token.Register(() => tcs.TrySetCanceled());
             // A null TimeoutConnection means a 10000 ms (10 s) timeout.
             HttpCall.Execute(tcs, method, endpoint, body, contentType, headers, TimeoutConnection ?? 10000L);
             var response = await tcs.Task;

@@ -76,12 +76,12 @@ namespace OBRIVIK.MOB.COM.Rest.Helpers
                 }
                 else
                 {
-                    requestBuilder.Get();
+                    requestBuilder.Method(method, method == "GET" ? null : RequestBody.Create(null, new byte[0]));
                 }
 
                 var call = httpClient.NewCall(requestBuilder.Build());
                 var response = call.Execute();
-                var header = $"{response.Body().ContentType().Type()}/{response.Body().ContentType().Subtype()}";
+                var header = response.Body().ContentType() == null ? "application/octet-stream" : $"{response.Body().ContentType().Type()}/{response.Body().ContentType().Subtype()}";
                 var content = response.Body().Bytes();
                 var contentString = Encoding.UTF8.GetString(content);
                 var requestString = endpoint.ToStringRequest(method, body, contentType, headers);
