@@ -105,10 +105,15 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
                 await Task.Delay(100);
             doc.DownloadAndShowDocument(url + "f.pdf", "f.pdf", "application/pdf");
             server.Stop();
+            var n = AndroidDevice.Printed.Count;
+            MainThread.Send(() => doc.DownloadAndShowDocument(url + "g.pdf", "g.pdf", "application/pdf"));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => AndroidDevice.Printed.Skip(n).Any(l => l.StartsWith("Crashes.TrackError: TargetInvocationException")), 5000));
 
+            Assert.False(File.Exists(Path.Combine(SdCard, "Download", "g.pdf")));
             Assert.Equal(pdf, File.ReadAllBytes(file));
             Assert.Equal(1, hits);
-            Assert.All(new[] { Chosen(0), Chosen(1) }, v => Assert.Equal((Intent.ActionView, "file://" + file, "application/pdf"), (v.Action, v.Data.ToString(), v.Type)));
+            Assert.Equal(2, AndroidDevice.StartedIntents.Count);
+            Assert.All(new[] { Chosen(0), Chosen(1) }, v => Assert.Equal((Intent.ActionView, "content://com.example.ticketapp.fileprovider/external_files/Download/f.pdf", "application/pdf"), (v.Action, v.Data.ToString(), v.Type)));
         }
 
         [Theory]
@@ -183,9 +188,16 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
             Assert.Equal((Intent.ActionGetContent, 2), (AndroidDevice.StartedIntents.Last().Intent.Action, AndroidDevice.StartedIntents.Last().RequestCode));
             AndroidDevice.ActivityResult(Launcher.Host.Activity, 2, Result.Ok, new Intent().SetData(Android.Net.Uri.Parse("content://media/external/images/media/90")));
             var crop = AndroidDevice.StartedIntents.Last();
-            Assert.Equal(("com.android.camera.action.CROP", 3), (crop.Intent.Action, crop.RequestCode));
+            var output = Path.Combine(SdCard, "Pictures", ((Android.Net.Uri)crop.Intent.GetParcelableExtra(Android.Provider.MediaStore.ExtraOutput)).LastPathSegment + ".jpg");
+            Assert.Equal(("com.android.camera.action.CROP", 3, (30, 40)), (crop.Intent.Action, crop.RequestCode, Size(File.ReadAllBytes(output))));
+            Write(output, Image(256, 256));
             AndroidDevice.ActivityResult(Launcher.Host.Activity, 3, Result.Ok, null);
-            Assert.Equal((30, 40), Size(await pick));
+            Assert.Equal((256, 256), Size(await pick));
+
+            Write(Path.Combine(SdCard, "Pictures", "91.jpg"), new byte[] { 1 });
+            pick = photo.PickPhoto(false);
+            AndroidDevice.ActivityResult(Launcher.Host.Activity, 2, Result.Ok, new Intent().SetData(Android.Net.Uri.Parse("content://media/external/images/media/91")));
+            Assert.Null(await pick);
         }
     }
 }

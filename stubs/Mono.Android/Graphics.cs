@@ -125,6 +125,12 @@ namespace Android.Graphics
             Sk = Sk.PostConcat(SKMatrix.CreateRotationDegrees(degrees));
             return true;
         }
+
+        public bool PostScale(float sx, float sy)
+        {
+            Sk = Sk.PostConcat(SKMatrix.CreateScale(sx, sy));
+            return true;
+        }
     }
 
     public partial class Paint : Java.Lang.Object

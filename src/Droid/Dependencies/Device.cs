@@ -49,6 +49,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                     // Quality 100 keeps full JPEG quality; the size saving comes only from the
                     // smaller dimensions.
                     imagenRedimensinada.Compress(Bitmap.CompressFormat.Jpeg, 100, ms);
+                    imagen.Recycle();
+                    imagenRedimensinada.Recycle();
                     bytesResize = null;
                     return ms.ToArray();
                 }
@@ -89,6 +91,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                     using (MemoryStream ms = new MemoryStream())
                     {
                         imagenRedimensinada.Compress(Bitmap.CompressFormat.Jpeg, 100, ms);
+                        imagen.Recycle();
+                        imagenRedimensinada.Recycle();
                         if (ms.Length > sizeBytes)
                         {
                             ancho = alto = ancho - 10;
@@ -132,6 +136,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                 using (MemoryStream ms = new MemoryStream())
                 {
                     imagenRedimensinada.Compress(Bitmap.CompressFormat.Jpeg, 90, ms);
+                    imagen.Recycle();
+                    imagenRedimensinada.Recycle();
                     if (ms.Length > sizeBytes)
                     {
                         ancho = alto = ancho - 10;

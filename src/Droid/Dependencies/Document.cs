@@ -22,22 +22,28 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
             var folders = Android.OS.Environment.DirectoryDownloads;
             var documentsPath = Path.Combine(externalStoragePath, folders);
             var uri = Android.Net.Uri.Parse($"file://{documentsPath}/{fileName}");
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
+            {
+                uri = FileProvider.GetUriForFile(Android.App.Application.Context, "com.example.ticketapp.fileprovider", new Java.IO.File(Path.Combine(documentsPath, fileName)));
+            }
+
             // If the file already exists in Downloads it is shown without downloading again.
             if (!File.Exists($"{documentsPath}/{fileName}"))
             {
                 var webClient = new WebClient();
                 webClient.DownloadDataCompleted += (s, e) =>
                 {
-                    // e.Result throws if the download failed or was cancelled, and the handler
-                    // does not catch it.
-                    var bytes = e.Result;
                     try
                     {
+                        // e.Result throws if the download failed or was cancelled; then, as when
+                        // the write fails, nothing is shown.
+                        var bytes = e.Result;
                         File.WriteAllBytes(Path.Combine(documentsPath, fileName), bytes);
                     }
                     catch (Exception ex)
                     {
                         Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+                        return;
                     }
 
                     ShowDocument(uri, mimeType);

@@ -75,9 +75,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                     {
                         if (processQueue.TryPeek(out Tuple<BaseViewModel, ImageCircle, string> element))
                         {
-                            // Awaiting the outer task waits only until the inner async lambda
-                            // reaches its first await, so the dequeue below can run before the
-                            // download has finished.
+                            // Unwrap waits for the inner async lambda, so the dequeue below runs
+                            // only after the download has finished.
                             await Task.Factory.StartNew(async () =>
                             {
 
@@ -111,7 +110,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                                         }
                                     });
                                 }
-                            });
+                            }).Unwrap();
 
                             // The item is removed only after peeking and handling it, so the queue
                             // stays non-empty while it is processed and no second worker starts.

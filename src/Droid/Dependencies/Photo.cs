@@ -79,50 +79,62 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
         private void ActivityResultCallBack(int code, Result result, Intent intent,
       TaskCompletionSource<byte[]> taskResult, bool crop)
         {
-            // Results with other request codes are ignored, leaving the task to be completed by
-            // another handler.
-            if (code == PICK_RESULT || code == TAKE_RESULT)
+            try
             {
-                if (result == Result.Ok)
+                // Results with other request codes are ignored, leaving the task to be completed by
+                // another handler.
+                if (code == PICK_RESULT || code == TAKE_RESULT)
                 {
-                    Android.Net.Uri uri = null;
-                    if (code == PICK_RESULT)
+                    if (result == Result.Ok)
                     {
-                        using (var stream = context.ContentResolver.OpenInputStream(intent.Data))
+                        Android.Net.Uri uri = null;
+                        if (code == PICK_RESULT)
                         {
-                            // A picked image is decoded, rotated upright and inserted into the
-                            // MediaStore, so both paths end with a URI that GetImageByteFromUri
-                            // and the crop activity can read.
-                            uri = Android.Net.Uri.Parse(MediaStore.Images.Media.InsertImage(context.ContentResolver,
-                                RotateImage(BitmapFactory.DecodeStream(stream),
-                                intent.Data), "ImageProfileExpense", null));
+                            using (var stream = context.ContentResolver.OpenInputStream(intent.Data))
+                            {
+                                // A picked image is decoded, rotated upright and inserted into the
+                                // MediaStore, so both paths end with a URI that GetImageByteFromUri
+                                // and the crop activity can read.
+                                var bitmap = BitmapFactory.DecodeStream(stream);
+                                var rotated = RotateImage(bitmap, intent.Data);
+                                uri = Android.Net.Uri.Parse(MediaStore.Images.Media.InsertImage(context.ContentResolver,
+                                    rotated, "ImageProfileExpense", null));
+                                bitmap.Recycle();
+                                rotated.Recycle();
+                            }
                         }
-                    }
 
-                    else if (code == TAKE_RESULT)
-                    {
-                        // imageFilePath is set by CreateImageFile during TakePhoto, so this relies
-                        // on the same Photo instance handling the result.
-                        uri = Android.Net.Uri.Parse(imageFilePath);
-                    }
-                    if (uri == null)
-                    {
-                        taskResult.TrySetResult(null);
-                        return;
-                    }
-                    if (crop)
-                    {
-                        CropImage(uri, taskResult);
+                        else if (code == TAKE_RESULT)
+                        {
+                            // imageFilePath is set by CreateImageFile during TakePhoto, so this relies
+                            // on the same Photo instance handling the result.
+                            uri = Android.Net.Uri.Parse(imageFilePath);
+                        }
+                        if (uri == null)
+                        {
+                            taskResult.TrySetResult(null);
+                            return;
+                        }
+                        if (crop)
+                        {
+                            CropImage(uri, taskResult);
+                        }
+                        else
+                        {
+                            taskResult.TrySetResult(GetImageByteFromUri(uri));
+                        }
                     }
                     else
                     {
-                        taskResult.TrySetResult(GetImageByteFromUri(uri));
+                        taskResult.TrySetResult(null);
                     }
                 }
-                else
-                {
-                    taskResult.TrySetResult(null);
-                }
+            }
+            catch (Exception e)
+            {
+                // A failure, e.g. a picked file that cannot be decoded, completes the task with null.
+                Crashes.TrackError(e);
+                taskResult.TrySetResult(null);
             }
         }
 
@@ -180,7 +192,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 
         /// <summary>
         /// Asks for a square crop at a 1:1 aspect with 256x256 output; with return-data off the
-        /// result is read back from the same URI.
+        /// result is written to the same URI (ExtraOutput) and read back from it.
         /// </summary>
         private void CropImage(Android.Net.Uri uri, TaskCompletionSource<byte[]> taskResult)
         {
@@ -193,6 +205,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
             intent.PutExtra("outputY", OUTPUT_ASPECT);
             intent.PutExtra("scale", true);
             intent.PutExtra("return-data", false);
+            intent.PutExtra(MediaStore.ExtraOutput, uri);
 
             MainActivity.ContextAct.StartActivity(intent, CROP_RESULT, (code, data, originalIntent) =>
             {
@@ -248,8 +261,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                     // Rotate270 is applied as -90 degrees, the same as turning 270 clockwise; any
                     // orientation not listed leaves the bitmap unchanged.
                     case (int)Orientation.Rotate270: rotationDegree = -90; break;
-                    case (int)Orientation.FlipHorizontal: rotationDegree = 90; break;
-                    case (int)Orientation.FlipVertical: rotationDegree = 90; break;
+                    case (int)Orientation.FlipHorizontal: matrix.PostScale(-1, 1); break;
+                    case (int)Orientation.FlipVertical: matrix.PostScale(1, -1); break;
                     default: return source;
                 }
                 //Apply matrix to the bitmap 
