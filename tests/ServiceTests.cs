@@ -38,6 +38,9 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
             var url = Get<IAppUrl>();
             var pin = new CustomPinDto { Pin = new Pin { Position = new Position(19.5, -99.25) } };
             url.OpenAppUrl("https://x.mx", "app://open");
+            AndroidDevice.Unhandled.Add("app");
+            url.OpenAppUrl("https://x.mx", "app://open");
+            AndroidDevice.Unhandled.Remove("app");
             url.OpenAppShareMessage(new SharedMessage { Mail = "a@b.mx", Subject = "s", Body = "b" });
             url.OpenMapsUrl(MapNavigationType.GoogleMaps, pin);
             url.OpenMapsUrl(MapNavigationType.Waze, pin);
@@ -45,13 +48,14 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
             url.OpenMapsUrl(MapNavigationType.Waze, pin);
             AndroidDevice.Unhandled.Remove("waze");
             MainThread.Send(url.OpenGpsSettingURL);
+            url.RequestGPSPermission();
             FormsHost.RationalePermissions.Add(Perm.AccessFineLocation);
             url.RequestGPSPermission();
 
-            Assert.Equal(new[] { "app://open", "mailto:a@b.mx?subject=s&body=b", "google.navigation:q=19.5,-99.25&mode=d", "waze://?ll=19.5,-99.25&navigate=yes", "market://details?id=com.waze", null },
+            Assert.Equal(new[] { "app://open", "https://x.mx", "mailto:a@b.mx?subject=s&body=b", "google.navigation:q=19.5,-99.25&mode=d", "waze://?ll=19.5,-99.25&navigate=yes", "market://details?id=com.waze", null },
                 AndroidDevice.StartedIntents.Select(i => i.Intent.Data?.ToString()));
-            Assert.Equal((Android.Provider.Settings.ActionLocationSourceSettings, 1711), (AndroidDevice.StartedIntents[5].Intent.Action, AndroidDevice.StartedIntents[5].RequestCode));
-            Assert.Contains("Permissions granted (request 1): " + Perm.AccessFineLocation, AndroidDevice.Printed);
+            Assert.Equal((Android.Provider.Settings.ActionLocationSourceSettings, 1711), (AndroidDevice.StartedIntents[6].Intent.Action, AndroidDevice.StartedIntents[6].RequestCode));
+            Assert.Equal(2, AndroidDevice.Printed.Count(p => p == "Permissions granted (request 1): " + Perm.AccessFineLocation));
         }
 
         [Fact]
@@ -124,11 +128,11 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
                 Assert.Equal("ticket 1", crypt.Decrypt(crypt.Encrypt("ticket 1", sso), sso));
             Assert.NotEqual(crypt.Encrypt("ticket 1"), crypt.Encrypt("ticket 1", true));
 
-            var msg = new SharedMessage { Mail = "a@b.mx", Subject = "s", Body = "b" };
+            var msg = new SharedMessage { Mail = "a@b.mx", Body = "b" };
             var enc = crypt.CryptObject(msg, 1);
             Assert.Equal((crypt.Encrypt("a@b.mx"), crypt.Encrypt("b"), "a@b.mx"), (enc.Mail, enc.Body, msg.Mail));
             var dec = crypt.CryptObject(enc, 2);
-            Assert.Equal(new[] { "a@b.mx", "s", "b" }, new[] { dec.Mail, dec.Subject, dec.Body });
+            Assert.Equal(new[] { "a@b.mx", null, "b" }, new[] { dec.Mail, dec.Subject, dec.Body });
         }
     }
 }

@@ -173,6 +173,7 @@ namespace Android.Net
         Uri(string text) => this.text = text;
         public static Uri Parse(string uriString) => new Uri(uriString);
         public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
+        public static string Encode(string s) => s == null ? null : string.Concat(System.Text.Encoding.UTF8.GetBytes(s).Select(c => char.IsAsciiLetterOrDigit((char)c) || "_-!.~'()*".Contains((char)c) ? ((char)c).ToString() : $"%{c:X2}"));
         public override string ToString() => text;
         public string Scheme => text.IndexOf(':') is var i && i > 0 ? text.Substring(0, i) : null;
         string Rest => text.Substring(Scheme.Length + 1).Split('?', '#')[0];

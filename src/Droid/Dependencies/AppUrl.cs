@@ -67,14 +67,22 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
             // NewTask is required because the application context, not an activity, starts the
             // intent.
             intent.AddFlags(ActivityFlags.NewTask);
-            Application.Context.StartActivity(intent);
+            try
+            {
+                Application.Context.StartActivity(intent);
+            }
+            catch (ActivityNotFoundException)
+            {
+                // No app handles the native URL: the fallback url is opened instead.
+                LaunchApp(url, string.Empty);
+            }
         }
 
         public void OpenAppShareMessage(Core.Models.Object.SharedMessage shareMessage)
         {
-            // Subject and body are concatenated without URI encoding, so spaces, ampersands or
-            // question marks in them change how the mailto URI is parsed.
-            var uri = "mailto:" + shareMessage.Mail + "?subject=" + shareMessage.Subject + "&body=" + shareMessage.Body;
+            // Subject and body are URI-encoded, so spaces, ampersands or question marks in them
+            // don't change how the mailto URI is parsed.
+            var uri = "mailto:" + shareMessage.Mail + "?subject=" + Android.Net.Uri.Encode(shareMessage.Subject) + "&body=" + Android.Net.Uri.Encode(shareMessage.Body);
             var intent = new Intent(Intent.ActionSendto);
             intent.SetFlags(ActivityFlags.NewTask);
             intent.SetData(Android.Net.Uri.Parse(uri));
@@ -154,10 +162,12 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 
         public void RequestGPSPermission()
         {
-            // The request is sent only when the rationale should be shown; otherwise this method
-            // does nothing. Request code 1 identifies the result in the activity callback.
+            // The request is sent when the rationale should be shown or the permission is not
+            // granted yet (the first request). Request code 1 identifies the result in the
+            // activity callback.
             if (AndroidX.Core.App.ActivityCompat.ShouldShowRequestPermissionRationale(Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity,
-                Android.Manifest.Permission.AccessFineLocation))
+                Android.Manifest.Permission.AccessFineLocation) || AndroidX.Core.Content.ContextCompat.CheckSelfPermission(
+                Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity, Android.Manifest.Permission.AccessFineLocation) != Android.Content.PM.Permission.Granted)
             {
                 AndroidX.Core.App.ActivityCompat.RequestPermissions(
                     Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity, new string[] { Android.Manifest.Permission.AccessFineLocation }, 1);

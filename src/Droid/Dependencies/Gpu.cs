@@ -15,9 +15,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
             // A setting missing from the device reads as 0, which counts as animations disabled.
             var scale = Settings.Global.GetFloat(Application.Context.ContentResolver,
                                                     Android.Provider.Settings.Global.AnimatorDurationScale, 0f);
-            // Only the default scale of exactly 1 counts as enabled; 0.5x or 2x scales return
-            // false.
-            var animationsEnabled = scale == 1;
+            // Any scale other than 0 (animations off), such as 0.5x or 2x, counts as enabled.
+            var animationsEnabled = scale != 0;
             return animationsEnabled;
         }
     }

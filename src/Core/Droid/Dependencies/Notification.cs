@@ -158,9 +158,9 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
         {
             var snakBarView = Xamarin.Forms.Platform.Android.Platform.GetRenderer(Application.Current.MainPage).ViewGroup;
             var snackBar = (string.IsNullOrWhiteSpace(actionName) ? Snackbar.Make(snakBarView, msg, Snackbar.LengthLong) : Snackbar.Make(snakBarView, msg, Snackbar.LengthIndefinite));
-            if (onDismiss != null)
+            if (!string.IsNullOrWhiteSpace(actionName))
             {
-                snackBar.SetAction(actionName, (d) => onDismiss());
+                snackBar.SetAction(actionName, (d) => onDismiss?.Invoke());
             }
             snackBar.Show();
         }
