@@ -48,12 +48,15 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         [Theory]
         [InlineData("image/png", 100, "Imposible adjuntar")]
         [InlineData("application/pdf", 2097153, "Archivo demasiado grande")]
-        public void RefusedFileIsNotKept(string mime, int size, string alert)
+        [InlineData("application/pdf", 100, "Imposible adjuntar", "Documents/d.pdf")]
+        [InlineData(null, 100, "Imposible adjuntar")]
+        [InlineData("application/pdf", 0, "Imposible adjuntar", "https://example.com/c.pdf")]
+        public void RefusedFileIsNotKept(string mime, int size, string alert, string name = "c")
         {
             var temp = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Temp"));
             var count = temp.GetFiles().Length;
             SettingsService.ExternalFile = null;
-            Host.Start(Host.FileIntent(Intent.ActionSend, Write("c", size), mime));
+            Host.Start(name.Contains(":") ? new Intent(Intent.ActionView).SetDataAndType(Android.Net.Uri.Parse(name), mime) : Host.FileIntent(Intent.ActionSend, Write(name, size), mime));
             Assert.Contains(Log(), l => l.StartsWith("alert: " + alert));
             Assert.Null(SettingsService.ExternalFile);
             Assert.Equal(count, temp.GetFiles().Length);

@@ -252,6 +252,13 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
 
         }
 
+        // The exception handler is a static event, so each activity removes its own at destroy.
+        protected override void OnDestroy()
+        {
+            AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironment_UnhandledExceptionRaiser;
+            base.OnDestroy();
+        }
+
         public void ActiveNotificationNavigation()
         {
             // Requires MainPage to be a MasterDetailPage whose Detail is a NavigationPage;
@@ -353,7 +360,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
                     }
 
                     //get file name
-                    string filename = $"{Guid.NewGuid().ToString()}.{this.Intent.Type.Split('/').Last().Split('+').Last()}";
+                    string filename = $"{Guid.NewGuid().ToString()}.{this.Intent.Type?.Split('/').Last().Split('+').Last()}";
 
                     var extension = filename.Split('.').Last();
 
@@ -364,8 +371,13 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
                         filename = $"{Guid.NewGuid().ToString()}.xml";
                     }
 
+                    // The content resolver opens content and file URIs only, and a file inside this
+                    // app's private folder is never attached.
+                    bool readable = fileUri.Scheme == "content" ||
+                        fileUri.Scheme == "file" && !new Java.IO.File(fileUri.Path).CanonicalPath.StartsWith(new Java.IO.File(appData).CanonicalPath + "/");
+
                     //verify file and extension
-                    if (extension != "xml" && extension != "pdf")
+                    if (extension != "xml" && extension != "pdf" || !readable)
                     {
                         await Core.App.NotificationService.ShowAlert("Imposible adjuntar", "El archivo seleccionado no está permitido para ser adjuntando dentro de la aplicación.");
                         return;
@@ -389,13 +401,13 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
 
                             try
                             {
-                                // A write failure is only reported; the path below is still
-                                // recorded and the alert still shown.
                                 System.IO.File.WriteAllBytes(fullPath, ms.ToArray());
                             }
                             catch (Exception ex2)
                             {
                                 Microsoft.AppCenter.Crashes.Crashes.TrackError(ex2);
+                                await Core.App.NotificationService.ShowAlert("Imposible adjuntar", "El archivo seleccionado no está permitido para ser adjuntando dentro de la aplicación.");
+                                return;
                             }
                         }
                     }

@@ -62,7 +62,7 @@ namespace AndroidX.Core.App
         {
             readonly Notification n = new Notification();
             Style style;
-            public Builder(Context context) { }
+            public Builder(Context context, string channelId) => n.ChannelId = channelId;
             public Builder SetAutoCancel(bool autoCancel) => Set(() => n.AutoCancel = autoCancel);
             public Builder SetContentIntent(PendingIntent intent) => Set(() => n.ContentIntent = intent);
             public Builder SetContentTitle(string title) => Set(() => n.Title = title);

@@ -126,6 +126,7 @@ namespace Android.App
             AndroidDevice.Print($"Activity {GetType().Name}: onCreate {Intent}");
             Callbacks(c => c.OnActivityCreated(this, savedInstanceState));
         }
+        protected virtual void OnDestroy() => Callbacks(c => c.OnActivityDestroyed(this));
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         protected virtual void OnNewIntent(Intent intent) { }
         public virtual void OnUserInteraction() { }
@@ -182,6 +183,7 @@ namespace Android.App
 
     public partial class Notification : Java.Lang.Object
     {
+        public string ChannelId { get; set; }
         public string Title { get; set; }
         public string Text { get; set; }
         public string BigText { get; set; }
@@ -197,9 +199,18 @@ namespace Android.App
     public partial class NotificationManager : Java.Lang.Object
     {
         public Dictionary<int, Notification> Notifications { get; } = new Dictionary<int, Notification>();
+        readonly HashSet<string> channels = new HashSet<string>();
+
+        public void CreateNotificationChannel(NotificationChannel channel) => channels.Add(channel.Id);
 
         public void Notify(int id, Notification notification)
         {
+            // From Android 8 a notification without an existing channel is dropped.
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O && !channels.Contains(notification.ChannelId ?? ""))
+            {
+                AndroidDevice.Print($"Notification {id}: No Channel found for channelId={notification.ChannelId ?? "null"}");
+                return;
+            }
             Notifications[id] = notification;
             AndroidDevice.Print($"Notification {id}: {notification}");
         }
@@ -209,6 +220,17 @@ namespace Android.App
             Notifications.Clear();
             AndroidDevice.Print("Notifications: all cancelled");
         }
+    }
+
+    public partial class NotificationChannel : Java.Lang.Object
+    {
+        public NotificationChannel(string id, string name, NotificationImportance importance) => Id = id;
+        public string Id { get; }
+    }
+
+    public enum NotificationImportance
+    {
+        Default = 3
     }
 
     public partial class PendingIntent : Java.Lang.Object

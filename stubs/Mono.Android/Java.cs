@@ -66,11 +66,22 @@ namespace Java.IO
         public File(File parent, string child) => Path = System.IO.Path.Combine(parent.Path, child);
         public string Path { get; }
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
+        // Absolute, with every symbolic link on the way resolved.
+        public string CanonicalPath => Canonical(AbsolutePath);
         public bool Exists() => System.IO.File.Exists(Path) || Directory.Exists(Path);
         public bool Mkdir() => !Exists() && Directory.Exists(System.IO.Path.GetDirectoryName(AbsolutePath)) && Directory.CreateDirectory(Path) != null;
         public bool Mkdirs() => !Exists() && Directory.CreateDirectory(Path) != null;
         public bool SetReadable(bool readable) => true;
         public override string ToString() => Path;
+
+        static string Canonical(string path)
+        {
+            if (System.IO.Path.GetDirectoryName(path) is not string dir)
+                return path;
+            var parent = Canonical(dir);
+            var full = System.IO.Path.Combine(parent, System.IO.Path.GetFileName(path));
+            return new FileInfo(full).LinkTarget is string target ? Canonical(System.IO.Path.GetFullPath(target, parent)) : full;
+        }
 
         public bool Delete()
         {

@@ -41,6 +41,7 @@ namespace Android.OS
         JellyBean = 16,
         LollipopMr1 = 22,
         N = 24,
+        O = 26,
         UpsideDownCake = 34
     }
 

@@ -9,6 +9,7 @@ using OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Services;
 
 using Android.App;
 using Android.Content;
+using Android.OS;
 using AndroidX.Core.App;
 using ME.Leolin.Shortcutbadger;
 using Microsoft.AppCenter.Crashes;
@@ -33,6 +34,11 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.Child
         /// Vibration timing in milliseconds passed to the notification.
         /// </summary>
         private readonly long[] VIBRATION_SEQUENCE = { 100L, 100L, 100L, 500L, 1000L };
+
+        /// <summary>
+        /// Channel of the notification; Android 8 and later drop a notification without one.
+        /// </summary>
+        private const string CHANNEL_ID = "pending_elements";
 
         #endregion
 
@@ -145,7 +151,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.Child
                 bigTextStyle.BigText(message);
                 bigTextStyle.SetSummaryText("Elementos pendientes");
 
-                var builder = new NotificationCompat.Builder(cntx)
+                var builder = new NotificationCompat.Builder(cntx, CHANNEL_ID)
                     .SetAutoCancel(true)
                     .SetContentIntent(resultPendingIntent)
                     .SetContentTitle("Elementos pendientes")
@@ -156,6 +162,10 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.Child
                     .SetContentText(message);
 
                 var notificationManager = (NotificationManager)cntx.GetSystemService(Context.NotificationService);
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
+                {
+                    notificationManager.CreateNotificationChannel(new NotificationChannel(CHANNEL_ID, "Elementos pendientes", NotificationImportance.Default));
+                }
                 notificationManager.Notify(102, builder.Build());
             }
             catch (Exception ex)
