@@ -21,7 +21,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
             CustomMap.MapReady += () => ready++;
             MessagingCenter.Subscribe<CustomPinDto>(this, "ShowWindow", p => shown = p);
             var form = new CustomMap();
-            var map = TestApp.Show<CustomMapRenderer>(form).Control.Map;
+            var renderer = TestApp.Show<CustomMapRenderer>(form);
+            var map = renderer.Control.Map;
             Assert.Equal((1, false, 19.4325424, 15f), (ready, map.UiSettings.CompassEnabled, map.CameraTarget.Latitude, map.CameraZoom));
 
             var pins = new[] { TypeOfPin.Stand, TypeOfPin.Point, TypeOfPin.Point }.Select((t, i) => new CustomPinDto { Type = t, Pin = new Pin { Position = new Position(19.4 + i / 100.0, -99.1 - i / 100.0) } }).ToList();
@@ -42,6 +43,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
 
             MainThread.Send(() => { CustomMap.MyPositionEnabled(true); map.ChangeMyLocation(); map.ChangeMyLocation(); });
             Assert.Equal((true, 2), (map.MyLocationEnabled, ready));
+            MainThread.Send(() => { renderer.Dispose(); CustomMap.MyPositionEnabled?.Invoke(false); });
+            Assert.True(map.MyLocationEnabled);
         }
     }
 }

@@ -55,6 +55,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
             Assert.Equal(good, e.Text);
             MainThread.Send(() => e.Text = "1.2.3");
             Assert.Equal(good, e.Text);
+            MainThread.Send(() => e.Text = "1,2,3");
+            Assert.Equal(good, e.Text);
             Assert.Equal("1234567890.,", ((DigitsKeyListener)c.KeyListener).Accepted);
         }
 

@@ -33,17 +33,29 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         }
 
         [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void LongTouchTellsLongFromShortPress(bool hold)
+        [InlineData(false, false, MotionEventActions.Up)]
+        [InlineData(true, false, MotionEventActions.Up)]
+        [InlineData(true, true, MotionEventActions.Up)]
+        [InlineData(false, false, MotionEventActions.Cancel)]
+        public void LongTouchTellsLongFromShortPress(bool hold, bool tapFirst, MotionEventActions end)
         {
             var got = new List<bool>();
+            Assert.IsType<ImageRenderer>(TestApp.Show<IVisualElementRenderer>(new Image()));
             var r = TestApp.Show<IVisualElementRenderer>(new Especialmage { EventChange = got.Add });
             int vibrations = AndroidDevice.Printed.Count(l => l == "Vibrate: 200 ms");
+            if (tapFirst)
+            {
+                Touch(r, MotionEventActions.Down, 1);
+                Touch(r, MotionEventActions.Up, 1);
+                got.Clear();
+            }
+            var watch = System.Diagnostics.Stopwatch.StartNew();
             Touch(r, MotionEventActions.Down, 1);
             SpinWait.SpinUntil(() => got.Count > 0 || !hold, 5000);
-            Touch(r, MotionEventActions.Up, 1);
-            Assert.Equal(new[] { hold }, got);
+            Assert.True(!hold || watch.ElapsedMilliseconds > 2900);
+            Touch(r, end, 1);
+            SpinWait.SpinUntil(() => got.Count > 0, 3500);
+            Assert.Equal(end == MotionEventActions.Up ? new[] { hold } : new bool[0], got);
             Assert.Equal(vibrations + (hold ? 1 : 0), AndroidDevice.Printed.Count(l => l == "Vibrate: 200 ms"));
         }
 
@@ -63,20 +75,25 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         public void FloatingBorderClipsToRoundedCorners()
         {
             var r = Red(new FloatingBorder { CornerRadius = 10 });
-            var bitmap = Bitmap.CreateBitmap(r.Width, r.Height, Bitmap.Config.Argb8888);
-            MainThread.Send(() => r.Draw(new Canvas(bitmap)));
-            var px = Pixels(bitmap);
-            Assert.Equal(new[] { SKColors.Empty, SKColors.Red, SKColors.Red, SKColors.Empty }, new[] { px.GetPixel(5, 5), px.GetPixel(r.Width / 2, 0), px.GetPixel(r.Width / 2, r.Height / 2), px.GetPixel(r.Width - 6, r.Height - 6) });
+            foreach (var w in new[] { r.Width, r.Width / 2 })
+            {
+                var bitmap = Bitmap.CreateBitmap(w, r.Height, Bitmap.Config.Argb8888);
+                MainThread.Send(() => { r.Layout(r.Left, r.Top, r.Left + w, r.Bottom); r.Draw(new Canvas(bitmap)); });
+                var px = Pixels(bitmap);
+                Assert.Equal(new[] { SKColors.Empty, SKColors.Red, SKColors.Red, SKColors.Empty }, new[] { px.GetPixel(5, 5), px.GetPixel(w / 2, 0), px.GetPixel(w / 2, r.Height / 2), px.GetPixel(w - 6, r.Height - 6) });
+            }
         }
 
-        [Fact]
-        public void DragShadowIsTwiceTheViewAndDrawsItTinted()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void DragShadowIsTwiceTheViewAndDrawsItTinted(bool narrow)
         {
-            var r = Red(new BoxView());
+            var r = Red(new BoxView { HorizontalOptions = narrow ? LayoutOptions.Start : LayoutOptions.Fill });
             var shadow = new MyDragShadowBuilder(r);
             var (size, touch) = (new Android.Graphics.Point(), new Android.Graphics.Point());
             shadow.OnProvideShadowMetrics(size, touch);
-            Assert.Equal((r.Width * 2, r.Height * 2, r.Width - 552, r.Height / 2 + 52), (size.X, size.Y, touch.X, touch.Y));
+            Assert.Equal((r.Width * 2, r.Height * 2, System.Math.Max(0, r.Width - 552), r.Height / 2 + 52), (size.X, size.Y, touch.X, touch.Y));
             var bitmap = Bitmap.CreateBitmap(size.X, size.Y, Bitmap.Config.Argb8888);
             MainThread.Send(() => shadow.OnDrawShadow(new Canvas(bitmap)));
             Assert.Equal(new SKColor(0x4E, 0, 0), Pixels(bitmap).GetPixel(r.Width / 2, r.Height / 2));

@@ -35,6 +35,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
         public const double DEFAULT_LONGITUDE = -99.1333212;
         public const int DEFAULT_ZOOM = 15;
         private bool firstTime = true;
+        private Action<bool> myPositionEnabled;
 
 
         public CustomMapRenderer(Context context) : base(context)
@@ -62,13 +63,20 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                CustomMap.MyPositionEnabled -= myPositionEnabled;
+            base.Dispose(disposing);
+        }
+
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Only VisibleRegion changes are handled, and only until pins have been drawn once.
-            // Every other property change is dropped here without calling base.
+            // Every change reaches the base renderer. VisibleRegion changes also draw the pins,
+            // until they have been drawn once.
+            base.OnElementPropertyChanged(sender, e);
             if (sender != null && e.PropertyName.Equals("VisibleRegion") && !isDrawn)
             {
-                base.OnElementPropertyChanged(sender, e);
                 CustomMap customMap = (CustomMap)sender;
                 customPinList = customMap.CustomPinList;
                 PutPinsOnMapRender();
@@ -96,18 +104,20 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
 
                 map.MarkerClick += MapMarkerClick;
                 map.CameraChange += MapOnCameraChange;
-                CustomMap.MyPositionEnabled += (active) => {
+                // The static delegate lets go of this renderer and its map at Dispose.
+                CustomMap.MyPositionEnabled += myPositionEnabled = (active) => {
                     
                     map.MyLocationEnabled = active;
-                    map.MyLocationChange += (s, e) => {
-                        if (firstTime)
-                        {
-                            firstTime = false;
-                            CustomMap.Ready();
 
-                        }
-                    };
+                };
+                // Added once; Ready is signalled on the first location fix.
+                map.MyLocationChange += (s, e) => {
+                    if (firstTime)
+                    {
+                        firstTime = false;
+                        CustomMap.Ready();
 
+                    }
                 };
             }
 

@@ -45,6 +45,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
 				}
 			case MotionEventActions.Cancel:
 				{
+					dancer.FinishMoving ();
 					break;
 				}
 

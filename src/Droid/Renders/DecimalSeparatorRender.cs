@@ -81,9 +81,10 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
                             }
                         }
 
-                        // Parses the raw text under the current culture. On failure the previous
-                        // good value is restored, so "1.2.3" falls back to "1.2".
-                        if (decimal.TryParse(entry.Text, out decimal temp))
+                        // Parses the raw text under the current culture; a text with more than one
+                        // separator is refused. On failure the previous good value is restored, so
+                        // "1.2.3" or "1,2,3" falls back to "1.2".
+                        if (entry.Text.ToCharArray().Count(x => x.ToString() == DOT_SEPARATOR || x.ToString() == COMMA_SEPARATOR) < 2 && decimal.TryParse(entry.Text, out decimal temp))
                         {
                             ParsedValue = entryForSeparator;
                             entry.Text = entryForSeparator;

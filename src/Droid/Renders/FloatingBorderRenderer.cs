@@ -38,12 +38,13 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
 			width = w;
 			height = h;
 			base.OnSizeChanged(width, height, oldw, oldh);
-			// Bounds are rebuilt only when both width and height change.
-			if (width != oldw && height != oldh) {
+			// Bounds and outline are rebuilt when the width or the height changes.
+			if (width != oldw || height != oldh) {
 				bounds = new RectF(0, 0, width, height);
+				path = null;
 			}
-			// MakePath returns the existing path once one is set, so the outline is built only
-			// once.
+			// MakePath returns the existing path once one is set, so the outline is built once
+			// per size.
 			path = MakePath();
 		}
 

@@ -16,6 +16,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
 		public Xamarin.Forms.Image Image { get; set; }
 		bool  HaveReleased;
 		int loops;
+		int presses;
 		public System.Action<bool> EventChange { get; set; }
 
 		protected override void OnElementChanged(ElementChangedEventArgs<global::Xamarin.Forms.Image> e)
@@ -28,7 +29,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
 			{
 				EventChange = (e.NewElement as OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls.Especialmage).EventChange;
 			}
-			// A Touch handler is added on every element change.
+			// The Touch handler is added once, however often the element changes.
+			Control.Touch -= Control_Touch;
 			Control.Touch += Control_Touch;
 			Image = e.NewElement;
 		}
@@ -40,11 +42,15 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
 			case MotionEventActions.Down:
 				HaveReleased=  false;
 				loops = 0;
+				int press = ++presses;
 
 				// Ticks once per second. The counter goes 0→1→2 on the first two ticks and the
-				// third tick fires, so a press counts as long after about 3 s.
+				// third tick fires, so a press counts as long after about 3 s. A later press
+				// stops the timer of an earlier one.
 				Device.StartTimer(new System.TimeSpan(0, 0, 1), () =>
 				{
+					if (press != presses)
+						return false;
 					if (loops == 2 && HaveReleased == false)
 					{
 						HaveReleased = true;
@@ -70,6 +76,10 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
                     (Element as Especialmage).EventChange?.Invoke(false);
 				}
 				HaveReleased=  true;
+				break;
+			case MotionEventActions.Cancel:
+				// The gesture was taken away: no press is reported and the timer stops.
+				HaveReleased = true;
 				break;
 			}
 		}

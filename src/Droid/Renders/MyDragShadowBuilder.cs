@@ -32,9 +32,10 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
 			Height = View.Height;
 
 			// The shadow is twice the view size. Example: for a 600×200 view the shadow is
-			// 1200×400 with the touch point at (48, 152).
+			// 1200×400 with the touch point at (48, 152); for a view narrower than 552 px the
+			// touch point is at the left edge, as Android refuses a negative one.
 			outShadowSize.Set(Width * 2, Height * 2);
-			outShadowTouchPoint.Set(Width - 500 - CENTER_OFFSET, Height / 2 + CENTER_OFFSET);
+			outShadowTouchPoint.Set(System.Math.Max(0, Width - 500 - CENTER_OFFSET), Height / 2 + CENTER_OFFSET);
 			// The tinted snapshot covers the view's area of the shadow.
 			shadow.SetBounds(0, 0, Width, Height);
 

@@ -12,9 +12,9 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
 		{
 			base.OnElementChanged(e);
 
-			// The element is captured only on first attach. On a later attach, the spacing of the
-			// first element is still read.
-			if (e.OldElement == null) {
+			// The element is captured on each attach, so a reused renderer reads the spacing of
+			// its new element.
+			if (e.NewElement != null) {
 				SpacingLetterLabel = (SpacingLetterLabel)this.Element;
 			}
 
