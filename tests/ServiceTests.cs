@@ -128,11 +128,11 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
                 Assert.Equal("ticket 1", crypt.Decrypt(crypt.Encrypt("ticket 1", sso), sso));
             Assert.NotEqual(crypt.Encrypt("ticket 1"), crypt.Encrypt("ticket 1", true));
 
-            var msg = new SharedMessage { Mail = "a@b.mx", Body = "b" };
+            var msg = new SharedMessage { Mail = "a@b.mx", Subject = "s", Body = "b" };
             var enc = crypt.CryptObject(msg, 1);
             Assert.Equal((crypt.Encrypt("a@b.mx"), crypt.Encrypt("b"), "a@b.mx"), (enc.Mail, enc.Body, msg.Mail));
             var dec = crypt.CryptObject(enc, 2);
-            Assert.Equal(new[] { "a@b.mx", null, "b" }, new[] { dec.Mail, dec.Subject, dec.Body });
+            Assert.Equal(new[] { "a@b.mx", "s", "b" }, new[] { dec.Mail, dec.Subject, dec.Body });
         }
     }
 }

@@ -105,6 +105,7 @@ namespace Android.App
         {
             IsFinishing = true;
             AndroidDevice.Print($"Activity {GetType().Name}: {what}");
+            MainThread.Post(OnDestroy);
         }
 
         public bool MoveTaskToBack(bool nonRoot)

@@ -32,7 +32,6 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
                 foreach (PropertyInfo info in props)
                 {
                     var value = (string)info.GetValue(obj2);
-                    if (string.IsNullOrEmpty(value)) continue;
                     info.SetValue(obj2, opt == 1 ? Encrypt(value) : Decrypt(value));
                 }
 
