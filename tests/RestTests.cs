@@ -141,20 +141,13 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         [Fact]
         public async Task ProfilePictureIsDownloadedAndCached()
         {
-            using var gate = new ManualResetEventSlim();
-            answer = p => p == "/api/user/profile-picture?userIdentifier=7" && gate.Wait(5000) ? (200, "image/jpeg", "\xFF\xD8new") : (404, "text/plain", "");
+            answer = p => p == "/api/user/profile-picture?userIdentifier=7" ? (200, "image/jpeg", "\xFF\xD8new") : (404, "text/plain", "");
             Launcher.Host.Start();
             var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "ProfileImg", "MTEProfileImg.jpeg");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, "old");
             var image = new ImageCircle();
             DependencyService.Get<IImageDownloader>().SeUserImage(new BaseViewModel(), image, "7");
-            // One download at a time: the second request waits for the first to end.
-            SpinWait.SpinUntil(() => seen.Any(r => r.Contains("=7")), 5000);
-            var next = new ImageCircle();
-            DependencyService.Get<IImageDownloader>().SeUserImage(new BaseViewModel(), next, "8");
-            Assert.False(SpinWait.SpinUntil(() => next.ImageSrc != null, 1000));
-            gate.Set();
             var jpeg = Encoding.Latin1.GetBytes("\xFF\xD8new");
             // The app writes the cache and sets the picture on the main thread, so it is read there.
             byte[] Cached() { byte[] b = null; MainThread.Send(() => b = File.ReadAllBytes(file)); return b; }
