@@ -67,11 +67,12 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
 
                         // A trailing separator such as "12," cannot parse as a decimal yet, so it
                         // is accepted while it is the only separator in the text.
+                        int separators = entry.Text.ToCharArray().Count(x => x.ToString() == DOT_SEPARATOR || x.ToString() == COMMA_SEPARATOR);
                         string cLast = entry.Text.ToCharArray().Last().ToString();
                         if (cLast == DOT_SEPARATOR || cLast == COMMA_SEPARATOR)
                         {
                             //accept a trailing separator only if it is the only one
-                            if (entry.Text.ToCharArray().Count(x => x.ToString() == DOT_SEPARATOR || x.ToString() == COMMA_SEPARATOR) == 1)
+                            if (separators == 1)
                             {
                                 ParsedValue = entryForSeparator;
                                 // Setting Text raises this handler again; the second pass finds
@@ -84,7 +85,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
                         // Parses the raw text under the current culture; a text with more than one
                         // separator is refused. On failure the previous good value is restored, so
                         // "1.2.3" or "1,2,3" falls back to "1.2".
-                        if (entry.Text.ToCharArray().Count(x => x.ToString() == DOT_SEPARATOR || x.ToString() == COMMA_SEPARATOR) < 2 && decimal.TryParse(entry.Text, out decimal temp))
+                        if (separators < 2 && decimal.TryParse(entry.Text, out decimal temp))
                         {
                             ParsedValue = entryForSeparator;
                             entry.Text = entryForSeparator;
