@@ -19,34 +19,34 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
         {
             // Short-circuit order means the cheap build-tag check runs first and the shell process
             // starts only when both earlier checks fail.
-            bool isRooted = checkRootMethod1() || checkRootMethod2() || checkRootMethod3();
+            bool isRooted = checkBuildTags() || checkSuPaths() || checkWhichSu();
 
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("isRooted", isRooted.ToString());
-            Analytics.TrackEvent($"RootUtils-IsRoot",param);
+            Analytics.TrackEvent("RootUtils-IsRoot",param);
             return isRooted;
         }
 
-        private static bool checkRootMethod1()
+        private static bool checkBuildTags()
         {
             string buildTags = Build.Tags;
             return buildTags != null && buildTags.Contains("test-keys");
         }
 
-        private static bool checkRootMethod2()
+        private static bool checkSuPaths()
         {
             string[] paths = { "/system/app/Superuser.apk", "/sbin/su", "/system/bin/su", "/system/xbin/su", "/data/local/xbin/su", "/data/local/bin/su", "/system/sd/xbin/su",
                                             "/system/bin/failsafe/su", "/data/local/su", "/su/bin/su"};
 
             // Returns true on the first su or Superuser path found.
-            foreach (var path in paths.Where(path => System.IO.File.Exists(path)).Select(path => new Java.IO.File(path)))
+            foreach (var path in paths.Where(path => System.IO.File.Exists(path)))
             {
                 return true;
             }
             return false;
         }
 
-        private static bool checkRootMethod3()
+        private static bool checkWhichSu()
         {
             Java.Lang.Process process = null;
             try
