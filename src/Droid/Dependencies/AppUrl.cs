@@ -29,7 +29,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
         /// <summary>
         /// Exposes the store fallback used when Waze is not installed.
         /// </summary>
-        public static string WAZE_URL_STORE1
+        public static string WazeStoreUrl
         {
             get { return WAZE_URL_STORE; }
         }
@@ -111,7 +111,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                 // A null pin or Pin yields null coordinates, which string.Format writes as empty,
                 // giving "ll=,&navigate=yes".
                 var url = string.Format(WAZE_URL_QUERY, Config.WazeRoute, pin?.Pin?.Position.Latitude.ToString(nfi), pin?.Pin?.Position.Longitude.ToString(nfi));
-                LaunchApp(url, WAZE_URL_STORE1);
+                LaunchApp(url, WazeStoreUrl);
             }
             else if (type == MapNavigationType.GoogleMaps)
             {
@@ -128,7 +128,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
         /// En caso de que NO se encuentre, lanza la url secundaria (si existe) para poder
         /// descargar la aplicación.
         /// </summary>
-        private void LaunchApp(string primaryUrl, string secundaryUrl)
+        private void LaunchApp(string primaryUrl, string secondaryUrl)
         {
             // Only ActivityNotFoundException is caught; any other launch failure propagates to the
             // caller.
@@ -143,7 +143,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(e);
                 // Recursion ends after one step because the fallback call passes an empty
                 // secondary URL.
-                if (secundaryUrl != string.Empty) LaunchApp(secundaryUrl, string.Empty);
+                if (secondaryUrl != string.Empty) LaunchApp(secondaryUrl, string.Empty);
                 ExceptionCatcher.Process(e);
             }
         }
