@@ -8,6 +8,6 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Contracts
 
         byte[] ReduceAndGetFileBytesExtreme(string path);
 
-        byte[] ReduceAndGetFileBytesExtreme(byte[] datav2);
+        byte[] ReduceAndGetFileBytesExtreme(byte[] data);
     }
 }

@@ -11,7 +11,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
         /// <summary>
         /// Scale factor for ReduceAndGetFileBytes: a 4000x3000 photo becomes 800x600.
         /// </summary>
-        public const decimal CompressRadio = .2M;
+        public const decimal CompressRatio = .2M;
 
         public byte[] GetFileBytes(string path)
         {
@@ -42,7 +42,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                 var imagen = BitmapFactory.DecodeByteArray(bytesResize, 0, bytesResize.Length);
                 // Very small images can scale to a zero dimension, which throws and is logged,
                 // returning null.
-                var imagenRedimensinada = Bitmap.CreateScaledBitmap(imagen, (int)(imagen.Width * CompressRadio), (int)(imagen.Height * CompressRadio), false);
+                var imagenRedimensinada = Bitmap.CreateScaledBitmap(imagen, (int)(imagen.Width * CompressRatio), (int)(imagen.Height * CompressRatio), false);
 
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -119,19 +119,19 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
         /// Same as the path overload but with a 2000000-byte threshold, JPEG quality 90 and no
         /// outer try, so decode or scale failures reach the caller. A null array throws here.
         /// </summary>
-        public byte[] ReduceAndGetFileBytesExtreme(byte[] datav2)
+        public byte[] ReduceAndGetFileBytesExtreme(byte[] data)
         {
-            long lenghtInicio = datav2.Length;
+            long lenghtInicio = data.Length;
             int ancho = 120;
             int alto = 120;
             int sizeBytes = 2000000; //2MB
 
-            if (datav2.Length < sizeBytes)
-                return datav2;
+            if (data.Length < sizeBytes)
+                return data;
 
             while (lenghtInicio > sizeBytes)
             {
-                var imagen = BitmapFactory.DecodeByteArray(datav2, 0, datav2.Length);
+                var imagen = BitmapFactory.DecodeByteArray(data, 0, data.Length);
                 var imagenRedimensinada = Bitmap.CreateScaledBitmap(imagen, ancho, alto, false);
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -144,7 +144,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                         continue;
                     }
 
-                    datav2 = null;
+                    data = null;
                     try
                     {
                         return ms.ToArray();
@@ -158,7 +158,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                 }
             }
 
-            return datav2;
+            return data;
         }
     }
 }
