@@ -311,9 +311,9 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
             // callers must check the code themselves.
             resultCallback?.Invoke(requestCode, resultCode, data);
 
-            // Results for request code 1711 also ask the location subscriber to fetch again,
+            // Results from the GPS settings screen also ask the location subscriber to fetch again,
             // whatever the result code.
-            if (requestCode == 1711)
+            if (requestCode == Dependencies.AppUrl.GPS_SETTINGS_REQUEST_CODE)
             {
                 MessagingCenter.Send<string>("Location", "GetLocationAgain");
             }

@@ -151,8 +151,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 
 
         /// <summary>
-        /// The result returns to the current Forms activity under GPS_SETTINGS_REQUEST_CODE, so
-        /// that handler must match 1711.
+        /// The result returns to the current Forms activity under GPS_SETTINGS_REQUEST_CODE, which
+        /// MainActivity.OnActivityResult checks.
         /// </summary>
         public void OpenGpsSettingURL()
         {

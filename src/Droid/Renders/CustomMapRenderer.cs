@@ -171,7 +171,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
             var clickedMarker = e.Marker;
             // First throws if no pin carries the clicked marker's id.
             selectedPin = customPinList.First(x => x.Identifier == clickedMarker.Id);
-            map.AnimateCamera(CameraUpdateFactory.NewLatLngZoom(clickedMarker.Position, 15));
+            map.AnimateCamera(CameraUpdateFactory.NewLatLngZoom(clickedMarker.Position, DEFAULT_ZOOM));
             MessagingCenter.Send(selectedPin, "ShowWindow");
         }
 

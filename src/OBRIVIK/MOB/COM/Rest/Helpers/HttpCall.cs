@@ -45,7 +45,7 @@ namespace OBRIVIK.MOB.COM.Rest.Helpers
 
             if (Build.VERSION.SdkInt >= BuildVersionCodes.JellyBean && Build.VERSION.SdkInt < BuildVersionCodes.LollipopMr1)
             {
-                var sslContext = Javax.Net.Ssl.SSLContext.GetInstance("TLSv1.2");
+                var sslContext = Javax.Net.Ssl.SSLContext.GetInstance(Tls12SocketFactory.TLS_V_1_2);
                 sslContext.Init(null, null, null);
                 builder.SetSslSocketFactory(new Tls12SocketFactory(sslContext.SocketFactory));
 
