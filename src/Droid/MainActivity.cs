@@ -360,7 +360,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
                     }
 
                     //get file name
-                    string filename = $"{Guid.NewGuid().ToString()}.{this.Intent.Type?.Split('/').Last().Split('+').Last()}";
+                    string filename = $"{Guid.NewGuid()}.{this.Intent.Type?.Split('/').Last().Split('+').Last()}";
 
                     var extension = filename.Split('.').Last();
 
@@ -368,7 +368,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
                     if (extension == "plain")
                     {
                         extension = "xml";
-                        filename = $"{Guid.NewGuid().ToString()}.xml";
+                        filename = $"{Guid.NewGuid()}.xml";
                     }
 
                     // The content resolver opens content and file URIs only, and a file inside this
@@ -467,13 +467,11 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
 
         private void AndroidEnvironment_UnhandledExceptionRaiser(object sender, Android.Runtime.RaiseThrowableEventArgs e)
         {
-            var ex = e.Exception;
-
             // Reports only when Insights is initialized; the event is not marked handled, so the
             // exception keeps propagating.
             if (Xamarin.Insights.IsInitialized)
             {
-                Xamarin.Insights.Report(ex, Xamarin.Insights.Severity.Warning);
+                Xamarin.Insights.Report(e.Exception, Xamarin.Insights.Severity.Warning);
             }
 
         }

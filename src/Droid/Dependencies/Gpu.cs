@@ -16,8 +16,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
             var scale = Settings.Global.GetFloat(Application.Context.ContentResolver,
                                                     Android.Provider.Settings.Global.AnimatorDurationScale, 0f);
             // Any scale other than 0 (animations off), such as 0.5x or 2x, counts as enabled.
-            var animationsEnabled = scale != 0;
-            return animationsEnabled;
+            return scale != 0;
         }
     }
 }

@@ -114,7 +114,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 
                             // The item is removed only after peeking and handling it, so the queue
                             // stays non-empty while it is processed and no second worker starts.
-                            processQueue.TryDequeue(out Tuple<BaseViewModel, ImageCircle, string> element_);
+                            processQueue.TryDequeue(out _);
                         }
                     }
                 }).Start();
@@ -162,9 +162,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
         /// </summary>
         private string ValidateDirectory(string path = null, string folderName = null)
         {
-            string folder = string.Empty;
             string _localpath = string.IsNullOrEmpty(path) ? System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) : path;
-            folder = _localpath + (string.IsNullOrEmpty(folderName) ? DIRECTORY_APP : folderName);
+            string folder = _localpath + (string.IsNullOrEmpty(folderName) ? DIRECTORY_APP : folderName);
 
             Java.IO.File dir = new Java.IO.File(folder);
             if (!dir.Exists())
@@ -307,14 +306,11 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 
         public bool UpdateProfileImage(byte[] streamDocument, string fileName = null)
         {
-            bool saved = false;
             string path = ValidateDirectory();
             fileName = string.IsNullOrEmpty(fileName) ? IMAGE_PROFILE_NAME :
                                                                 string.Format("{0}.{1}", fileName, ExpensesReportFileType.Image);
 
-            saved = SaveProfileImage(streamDocument, path, fileName);
-
-            return saved;
+            return SaveProfileImage(streamDocument, path, fileName);
         }
     }
 }

@@ -46,8 +46,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
         public Task<byte[]> TakePhoto(bool crop)
         {
             TaskCompletionSource<byte[]> taskResult = new TaskCompletionSource<byte[]>();
-            Intent intent;
-            intent = new Intent(MediaStore.ActionImageCapture);
+            Intent intent = new Intent(MediaStore.ActionImageCapture);
             intent.PutExtra(MediaStore.ExtraOutput, Android.Net.Uri.FromFile(CreateImageFile()));
             StrictMode.VmPolicy.Builder builder = new StrictMode.VmPolicy.Builder();
             StrictMode.SetVmPolicy(builder.Build());

@@ -12,7 +12,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
     {
         public void RefreshNotificationIcon()
         {
-            Android.App.Activity activity = (Android.App.Activity)((MainActivity)Forms.Context);
+            MainActivity activity = (MainActivity)Forms.Context;
             activity.InvalidateOptionsMenu();           
         }
 

@@ -51,7 +51,6 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
         public void OpenFile(string filePath, string filename)
         {
             byte[] fileBytes = System.IO.File.ReadAllBytes(filePath);
-            var state = global::Android.OS.Environment.ExternalStorageState;
             string fileType = "";
             string extension = Path.GetExtension(filePath);
 
@@ -146,9 +145,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
 
             var filePath = System.IO.Path.Combine(path, filename);
 
-            var image = System.IO.File.ReadAllText(filePath, System.Text.Encoding.UTF8);         
-
-            return image;
+            return System.IO.File.ReadAllText(filePath, System.Text.Encoding.UTF8);
         }
 
         /// <summary>
@@ -176,9 +173,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
                 return null;
             }
 
-            FileInfo[] fileinfo = folder.GetFiles();
-
-            return fileinfo;
+            return folder.GetFiles();
         }
     }
 }

@@ -49,15 +49,11 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Extensions
 
             // Waits 2^attempt seconds. With the default of 3 retries that is 2, 4 and 8 s: at most
             // 4 calls and 14 s of waiting.
-            var response = await policy
+            return await policy
                 .WaitAndRetryAsync(client.NumberOfRetries ?? 3, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                .ExecuteAsync(async () => {
+                .ExecuteAsync(() =>
                     // The action receives the method name in upper case.
-                    var response = await action(method.ToString().ToUpper(), endpoint, body, contentType, headers, cts);
-                    return response;
-                });
-            
-            return response;
+                    action(method.ToString().ToUpper(), endpoint, body, contentType, headers, cts));
         }
 
         /// <summary>

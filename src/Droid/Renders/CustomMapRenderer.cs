@@ -197,7 +197,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
             if (customPinList != null && customPinList.Count > 1)
             {
                 
-                foreach (var position in customPinList.Select(pin => new { pin, latlng = new LatLng(pin.Pin.Position.Latitude, pin.Pin.Position.Longitude) }).Select(a => a.latlng))
+                foreach (var position in customPinList.Select(pin => new LatLng(pin.Pin.Position.Latitude, pin.Pin.Position.Longitude)))
                 {
                     builder.Include(position);
                 }

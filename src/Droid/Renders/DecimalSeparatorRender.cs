@@ -85,7 +85,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
                         // Parses the raw text under the current culture; a text with more than one
                         // separator is refused. On failure the previous good value is restored, so
                         // "1.2.3" or "1,2,3" falls back to "1.2".
-                        if (separators < 2 && decimal.TryParse(entry.Text, out decimal temp))
+                        if (separators < 2 && decimal.TryParse(entry.Text, out _))
                         {
                             ParsedValue = entryForSeparator;
                             entry.Text = entryForSeparator;

@@ -18,9 +18,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
 				SpacingLetterLabel = (SpacingLetterLabel)this.Element;
 			}
 
-			var spacingLetter = SpacingLetterLabel.SpacingLetter;
 			// Android letter spacing is in ems. UpdateLayout re-measures after the change.
-			Control.LetterSpacing = spacingLetter;
+			Control.LetterSpacing = SpacingLetterLabel.SpacingLetter;
 			UpdateLayout();
 		}
 	}

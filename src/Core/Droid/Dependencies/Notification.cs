@@ -70,8 +70,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
         /// <param name="msg">message</param>
         public async System.Threading.Tasks.Task<bool> ShowAsk(string title, string msg)
         {
-            var answer = await ShowAsk(title, msg, AppResources.Yes, AppResources.No);
-            return answer;
+            return await ShowAsk(title, msg, AppResources.Yes, AppResources.No);
         }
 
         /// <summary>
@@ -83,8 +82,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
         /// <param name="cancel">Cancel text</param>
         public async System.Threading.Tasks.Task<bool> ShowAsk(string title, string msg, string ok, string cancel)
         {
-            var answer = await Application.Current.MainPage.DisplayAlert(title, msg, ok, cancel);
-            return answer;
+            return await Application.Current.MainPage.DisplayAlert(title, msg, ok, cancel);
         }
 
         /// <summary>

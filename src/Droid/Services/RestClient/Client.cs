@@ -32,38 +32,32 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.RestClient
         /// </summary>
         public async Task<RestResponse> Execute(HttpMethod method, string endpoint, RestRequest request, CancellationTokenSource cts)
         {
-            var result = await this.SharedExecute(request, method, endpoint, cts, ExecuteCall);
-            return result;
+            return await this.SharedExecute(request, method, endpoint, cts, ExecuteCall);
         }
 
         public async Task<RestResponse> Delete(string endpoint, RestRequest request, CancellationTokenSource cts)
         {
-            var result = await Execute(HttpMethod.DELETE, endpoint, request, cts);
-            return result;
+            return await Execute(HttpMethod.DELETE, endpoint, request, cts);
         }
 
         public async Task<RestResponse> Get(string endpoint, RestRequest request, CancellationTokenSource cts)
         {
-            var result = await Execute(HttpMethod.GET, endpoint, request, cts);
-            return result;
+            return await Execute(HttpMethod.GET, endpoint, request, cts);
         }
 
         public async Task<RestResponse> Patch(string endpoint, RestRequest request, CancellationTokenSource cts)
         {
-            var result = await Execute(HttpMethod.PATCH, endpoint, request, cts);
-            return result;
+            return await Execute(HttpMethod.PATCH, endpoint, request, cts);
         }
 
         public async Task<RestResponse> Post(string endpoint, RestRequest request, CancellationTokenSource cts)
         {
-            var result = await Execute(HttpMethod.POST, endpoint, request, cts);
-            return result;
+            return await Execute(HttpMethod.POST, endpoint, request, cts);
         }
 
         public async Task<RestResponse> Put(string endpoint, RestRequest request, CancellationTokenSource cts)
         {
-            var result = await Execute(HttpMethod.PUT, endpoint, request, cts);
-            return result;
+            return await Execute(HttpMethod.PUT, endpoint, request, cts);
         }
 
         /// <summary>
@@ -78,8 +72,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.RestClient
             using var registration = cts.Token.Register(() => tcs.TrySetCanceled());
             // A null TimeoutConnection means a 10000 ms (10 s) timeout.
             HttpCall.Execute(tcs, method, endpoint, body, contentType, headers, TimeoutConnection ?? 10000L);
-            var response = await tcs.Task;
-            return response;
+            return await tcs.Task;
         }
     }
 }
