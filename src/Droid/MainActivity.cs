@@ -353,9 +353,9 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
                         {
                             Directory.CreateDirectory(tempDir);
                         }
-                        catch (Exception ex2)
+                        catch (Exception ex)
                         {
-                            Microsoft.AppCenter.Crashes.Crashes.TrackError(ex2);
+                            Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
                         }
                     }
 
@@ -403,9 +403,9 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
                             {
                                 System.IO.File.WriteAllBytes(fullPath, ms.ToArray());
                             }
-                            catch (Exception ex2)
+                            catch (Exception ex)
                             {
-                                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex2);
+                                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
                                 await Core.App.NotificationService.ShowAlert("Imposible adjuntar", "El archivo seleccionado no está permitido para ser adjuntando dentro de la aplicación.");
                                 return;
                             }

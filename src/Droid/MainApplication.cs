@@ -16,8 +16,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
 		/// <summary>
 		/// Android needs this JNI constructor to create the managed application object.
 		/// </summary>
-		public MainApplication(IntPtr handle, JniHandleOwnership transer)
-		  : base(handle, transer)
+		public MainApplication(IntPtr handle, JniHandleOwnership transfer)
+		  : base(handle, transfer)
 		{
 		}
 

@@ -19,8 +19,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
         public void DownloadAndShowDocument(System.String filePath, System.String fileName, System.String mimeType)
         {
             var externalStoragePath = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
-            var folders = Android.OS.Environment.DirectoryDownloads;
-            var documentsPath = Path.Combine(externalStoragePath, folders);
+            var downloadsFolder = Android.OS.Environment.DirectoryDownloads;
+            var documentsPath = Path.Combine(externalStoragePath, downloadsFolder);
             var uri = Android.Net.Uri.Parse($"file://{documentsPath}/{fileName}");
             if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
             {
@@ -71,8 +71,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
             try
             {
                 var externalStoragePath = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
-                var folders = Android.OS.Environment.DirectoryDownloads;
-                var documentsPath = Path.Combine(externalStoragePath, folders);
+                var downloadsFolder = Android.OS.Environment.DirectoryDownloads;
+                var documentsPath = Path.Combine(externalStoragePath, downloadsFolder);
 
                 var dir = new Java.IO.File(documentsPath);
                 if (!dir.Exists())

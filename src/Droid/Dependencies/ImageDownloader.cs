@@ -162,8 +162,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
         /// </summary>
         private string ValidateDirectory(string path = null, string folderName = null)
         {
-            string _localpath = string.IsNullOrEmpty(path) ? System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) : path;
-            string folder = _localpath + (string.IsNullOrEmpty(folderName) ? DIRECTORY_APP : folderName);
+            string basePath = string.IsNullOrEmpty(path) ? System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) : path;
+            string folder = basePath + (string.IsNullOrEmpty(folderName) ? DIRECTORY_APP : folderName);
 
             Java.IO.File dir = new Java.IO.File(folder);
             if (!dir.Exists())
@@ -194,11 +194,11 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                     fileName = IMAGE_PROFILE_NAME;
                 }
 
-                string localsPath = path + fileName;
+                string profileImagePath = path + fileName;
 
-                if (System.IO.File.Exists(localsPath))
+                if (System.IO.File.Exists(profileImagePath))
                 {
-                    localpath = localsPath;
+                    localpath = profileImagePath;
                 }
 
                 return localpath;
@@ -261,8 +261,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
                     fileName = IMAGE_PROFILE_NAME;
                 }
 
-                string localsPath = path + fileName;
-                if (System.IO.File.Exists(localsPath))
+                string profileImagePath = path + fileName;
+                if (System.IO.File.Exists(profileImagePath))
                 {
                     System.IO.File.Delete(System.IO.Path.Combine(path, fileName));
                     isDeleted = true;

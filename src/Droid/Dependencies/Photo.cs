@@ -38,7 +38,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
         private const int PICK_RESULT = 2;
         private const int CROP_RESULT = 3;
         private const int INITIAL_ASPECT = 1;
-        private const int OUTPUT_ASPECT = 256;
+        private const int OUTPUT_SIZE = 256;
         private const int COMPRESS_LEVEL = 60;
 
         private readonly Context context = CrossCurrentActivity.Current.AppContext;
@@ -200,8 +200,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
             intent.PutExtra("crop", "true");
             intent.PutExtra("aspectX", INITIAL_ASPECT);
             intent.PutExtra("aspectY", INITIAL_ASPECT);
-            intent.PutExtra("outputX", OUTPUT_ASPECT);
-            intent.PutExtra("outputY", OUTPUT_ASPECT);
+            intent.PutExtra("outputX", OUTPUT_SIZE);
+            intent.PutExtra("outputY", OUTPUT_SIZE);
             intent.PutExtra("scale", true);
             intent.PutExtra("return-data", false);
             intent.PutExtra(MediaStore.ExtraOutput, uri);

@@ -19,7 +19,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
         {
             string onlyImageName = Path.GetFileNameWithoutExtension(imagePath);
             string imageType = Path.GetExtension(imagePath);
-            string replacedImageName = imagePath.Substring(0, imagePath.LastIndexOf('/') + 1);
+            string imageFolder = imagePath.Substring(0, imagePath.LastIndexOf('/') + 1);
 
             Android.Graphics.Bitmap imageDecoded = Android.Graphics.BitmapFactory.DecodeByteArray(imageBytes, 0, imageBytes.Length);
             Android.Graphics.Bitmap tempBackground = Android.Graphics.Bitmap.CreateBitmap(imageDecoded.Width, imageDecoded.Height, imageDecoded.GetConfig());
@@ -32,7 +32,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
 
             using (MemoryStream streamBytes = new MemoryStream())
             {
-                string imageFilePath = replacedImageName + onlyImageName + "light" + imageType;
+                string imageFilePath = imageFolder + onlyImageName + "light" + imageType;
                 using (FileStream fileCreating = new FileStream(imageFilePath, FileMode.Create))
                 {
                     tempBackground.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 50, fileCreating);
@@ -46,7 +46,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
 
                 return Task.FromResult(new ImageModel
                 {
-                    ImageBytes = streamBytes.ToArray(), ImagePath = replacedImageName,
+                    ImageBytes = streamBytes.ToArray(), ImagePath = imageFolder,
                     ImageName = onlyImageName + "light" + imageType
                 });
             }

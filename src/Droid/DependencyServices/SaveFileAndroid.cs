@@ -85,9 +85,9 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.DependencyServices
 
             // The source extension is appended, so filename is given without one, e.g. "report"
             // becomes "report.pdf".
-            string externalStorageState = global::Android.OS.Environment.ExternalStorageDirectory.Path + "/" + filename + extension;
-            System.IO.File.WriteAllBytes(externalStorageState, fileBytes);
-            var file = new File(externalStorageState);
+            string externalFilePath = global::Android.OS.Environment.ExternalStorageDirectory.Path + "/" + filename + extension;
+            System.IO.File.WriteAllBytes(externalFilePath, fileBytes);
+            var file = new File(externalFilePath);
             file.SetReadable(true);
             var uri = Android.Net.Uri.FromFile(file);
             var intent = new Intent(Intent.ActionView);

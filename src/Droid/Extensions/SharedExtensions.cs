@@ -78,9 +78,9 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Extensions
         public static string GetParameterString(this RestRequest obj)
         {
             string parameters = string.Empty, separator = string.Empty;
-            foreach (var header in obj.GetAttributes<RestParameterAttribute>())
+            foreach (var parameter in obj.GetAttributes<RestParameterAttribute>())
             {
-                parameters = $"{parameters}{separator}{header.Key}={Uri.EscapeDataString(header.Value)}";
+                parameters = $"{parameters}{separator}{parameter.Key}={Uri.EscapeDataString(parameter.Value)}";
                 separator = "&";
             }
 
@@ -166,14 +166,14 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Extensions
         /// </summary>
         public static string ToJson(this RestRequest obj)
         {
-            var serializationsettings = new JsonSerializerSettings
+            var serializationSettings = new JsonSerializerSettings
             {
                 ContractResolver = new ShouldSerializeContractResolver(),
                 NullValueHandling = NullValueHandling.Ignore,
                 DateFormatString = "yyyy-MM-ddTHH:mm:ssK"
             };
 
-            var json = JsonConvert.SerializeObject(obj, Newtonsoft.Json.Formatting.None, serializationsettings);
+            var json = JsonConvert.SerializeObject(obj, Newtonsoft.Json.Formatting.None, serializationSettings);
             if (json == "{}")
             {
                 return string.Empty;

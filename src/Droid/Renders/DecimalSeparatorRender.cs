@@ -20,7 +20,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
 	/// </summary>
 	public class DecimalSeparatorRender : EntryRenderer
 	{
-        private const string CharsValids = "1234567890.,";
+        private const string ValidChars = "1234567890.,";
 
         private const string DOT_SEPARATOR = ".";
         private const string COMMA_SEPARATOR = ",";
@@ -46,12 +46,12 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
             {
                 if (sender is Entry entry && entry.Keyboard == Keyboard.Numeric)
                 {
-                    Control.KeyListener = DigitsKeyListener.GetInstance(CharsValids);
+                    Control.KeyListener = DigitsKeyListener.GetInstance(ValidChars);
                     Control.Gravity = GravityFlags.Center;
 
                     // Runs only when the last character is a digit or separator, which skips empty
                     // text.
-                    if (!string.IsNullOrEmpty(entry.Text) && CharsValids.Contains(entry.Text.ToCharArray().Last()))
+                    if (!string.IsNullOrEmpty(entry.Text) && ValidChars.Contains(entry.Text.ToCharArray().Last()))
                     {
                         var entryForSeparator = entry.Text;
 
@@ -68,8 +68,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders
                         // A trailing separator such as "12," cannot parse as a decimal yet, so it
                         // is accepted while it is the only separator in the text.
                         int separators = entry.Text.ToCharArray().Count(x => x.ToString() == DOT_SEPARATOR || x.ToString() == COMMA_SEPARATOR);
-                        string cLast = entry.Text.ToCharArray().Last().ToString();
-                        if (cLast == DOT_SEPARATOR || cLast == COMMA_SEPARATOR)
+                        string lastChar = entry.Text.ToCharArray().Last().ToString();
+                        if (lastChar == DOT_SEPARATOR || lastChar == COMMA_SEPARATOR)
                         {
                             //accept a trailing separator only if it is the only one
                             if (separators == 1)

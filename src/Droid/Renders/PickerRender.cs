@@ -24,8 +24,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
 
 			// Assumes the sender is a CustomPicker. The background is cleared on each property
 			// change while IsCardPicker is set, and is not restored when it is false.
-			var picker_ = (CustomPicker)sender;
-			if (picker_.IsCardPicker) {
+			var picker = (CustomPicker)sender;
+			if (picker.IsCardPicker) {
 				Control.Background = new ColorDrawable(Xamarin.Forms.Color.Transparent.ToAndroid());
 			}
 

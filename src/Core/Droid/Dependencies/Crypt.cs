@@ -16,26 +16,26 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
     public class Crypt : OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Contracts.ICrypt
     {
         /// <summary>
-        /// Cryptes the object.
+        /// Encrypts or decrypts every writable public string property of a copy of the object.
         /// </summary>
-        /// <returns>The object.</returns>
-        /// <typeparam name="T">The 1st type parameter.</typeparam>
+        /// <returns>The copy, or the object itself when that fails.</returns>
+        /// <typeparam name="T">The object's type.</typeparam>
         /// <param name="obj">Object.</param>
-        /// <param name="opt">Opt.</param>
+        /// <param name="opt">1 encrypts; any other value decrypts.</param>
         public T CryptObject<T>(T obj, int opt)
         {
             try
             {
-                var obj2 = JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(obj));
-                var props = obj2.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(pa => pa.PropertyType == typeof(string) && pa.CanWrite);
+                var copy = JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(obj));
+                var props = copy.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(pa => pa.PropertyType == typeof(string) && pa.CanWrite);
 
                 foreach (PropertyInfo info in props)
                 {
-                    var value = (string)info.GetValue(obj2);
-                    info.SetValue(obj2, opt == 1 ? Encrypt(value) : Decrypt(value));
+                    var value = (string)info.GetValue(copy);
+                    info.SetValue(copy, opt == 1 ? Encrypt(value) : Decrypt(value));
                 }
 
-                return obj2;
+                return copy;
             }
             catch (Exception ex)
             {

@@ -154,8 +154,8 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
         /// <param name="msg">Message to display.</param>
         public void ShowToast(string msg, string actionName = "", Action onDismiss = null)
         {
-            var snakBarView = Xamarin.Forms.Platform.Android.Platform.GetRenderer(Application.Current.MainPage).ViewGroup;
-            var snackBar = (string.IsNullOrWhiteSpace(actionName) ? Snackbar.Make(snakBarView, msg, Snackbar.LengthLong) : Snackbar.Make(snakBarView, msg, Snackbar.LengthIndefinite));
+            var snackBarView = Xamarin.Forms.Platform.Android.Platform.GetRenderer(Application.Current.MainPage).ViewGroup;
+            var snackBar = (string.IsNullOrWhiteSpace(actionName) ? Snackbar.Make(snackBarView, msg, Snackbar.LengthLong) : Snackbar.Make(snackBarView, msg, Snackbar.LengthIndefinite));
             if (!string.IsNullOrWhiteSpace(actionName))
             {
                 snackBar.SetAction(actionName, (d) => onDismiss?.Invoke());

@@ -81,11 +81,11 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.Child
                         ShortcutBadger.ApplyCountOrThrow((Context)args[0], totalAlertsPending);
                         // Only the increase since the stored total is announced: going from 4 to 6
                         // shows "2 nuevos".
-                        int responseData = totalAlertsPending - SettingsService.TotalPendingData;
+                        int newPending = totalAlertsPending - SettingsService.TotalPendingData;
 
-                        if (responseData > 0)
+                        if (newPending > 0)
                         {
-                            ShowNotification($"Tienes {responseData} nuevos elementos pendientes en la aplicación.", (Context)args[0], totalAlertsPending);
+                            ShowNotification($"Tienes {newPending} nuevos elementos pendientes en la aplicación.", (Context)args[0], totalAlertsPending);
                         }
                         // The total is stored even when it dropped, so the next run compares
                         // against the latest value.
@@ -109,10 +109,10 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.Child
                     catch (Exception e)
                     {
                         Crashes.TrackError(e);
-                        NotificationManager notification = (NotificationManager)((Context)args[0]).GetSystemService(Context.NotificationService);
+                        NotificationManager notificationManager = (NotificationManager)((Context)args[0]).GetSystemService(Context.NotificationService);
                         // If the badge cannot be cleared, all of the app's notifications are
                         // dismissed instead.
-                        notification.CancelAll();
+                        notificationManager.CancelAll();
                     }
                 }
             }
@@ -126,7 +126,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.Child
         /// Does nothing when badge is 0. Fixed id 102 means each new notification replaces the
         /// previous one.
         /// </summary>
-        private void ShowNotification(string message, Context cntx, int badge)
+        private void ShowNotification(string message, Context context, int badge)
         {
             if (badge == EMPTY)
             {
@@ -135,9 +135,9 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.Child
 
             try
             {
-                var resultIntent = new Intent(cntx, typeof(MainActivity));
+                var resultIntent = new Intent(context, typeof(MainActivity));
 
-                TaskStackBuilder stackBuilder = TaskStackBuilder.Create(cntx);
+                TaskStackBuilder stackBuilder = TaskStackBuilder.Create(context);
                 // The parent stack means Back from the opened MainActivity follows its declared
                 // parents.
                 stackBuilder.AddParentStack(Java.Lang.Class.FromType(typeof(MainActivity)));
@@ -151,7 +151,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.Child
                 bigTextStyle.BigText(message);
                 bigTextStyle.SetSummaryText("Elementos pendientes");
 
-                var builder = new NotificationCompat.Builder(cntx, CHANNEL_ID)
+                var builder = new NotificationCompat.Builder(context, CHANNEL_ID)
                     .SetAutoCancel(true)
                     .SetContentIntent(resultPendingIntent)
                     .SetContentTitle("Elementos pendientes")
@@ -161,7 +161,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Services.Child
                     .SetVibrate(VIBRATION_SEQUENCE)
                     .SetContentText(message);
 
-                var notificationManager = (NotificationManager)cntx.GetSystemService(Context.NotificationService);
+                var notificationManager = (NotificationManager)context.GetSystemService(Context.NotificationService);
                 if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     notificationManager.CreateNotificationChannel(new NotificationChannel(CHANNEL_ID, "Elementos pendientes", NotificationImportance.Default));

@@ -41,13 +41,13 @@ namespace OBRIVIK.MOB.COM.Rest.Helpers
 
         public OkHttpClient CreateClientWithTls12OnPreLollipop()
         {
-            var builder = new OkHttpClient();
+            var client = new OkHttpClient();
 
             if (Build.VERSION.SdkInt >= BuildVersionCodes.JellyBean && Build.VERSION.SdkInt < BuildVersionCodes.LollipopMr1)
             {
                 var sslContext = Javax.Net.Ssl.SSLContext.GetInstance(Tls12SocketFactory.TLS_V_1_2);
                 sslContext.Init(null, null, null);
-                builder.SetSslSocketFactory(new Tls12SocketFactory(sslContext.SocketFactory));
+                client.SetSslSocketFactory(new Tls12SocketFactory(sslContext.SocketFactory));
 
                 var cs = new ConnectionSpec.Builder(ConnectionSpec.ModernTls)
                                            .TlsVersions(TlsVersion.Tls12)
@@ -55,10 +55,10 @@ namespace OBRIVIK.MOB.COM.Rest.Helpers
 
                 var specs = new List<ConnectionSpec> { cs, ConnectionSpec.CompatibleTls, ConnectionSpec.Cleartext };
 
-                builder.SetConnectionSpecs(specs);
+                client.SetConnectionSpecs(specs);
             }
 
-            return builder;
+            return client;
         }
 
         protected override Java.Lang.Object DoInBackground(params Java.Lang.Object[] @params)
@@ -81,12 +81,12 @@ namespace OBRIVIK.MOB.COM.Rest.Helpers
 
                 var call = httpClient.NewCall(requestBuilder.Build());
                 var response = call.Execute();
-                var header = response.Body().ContentType() == null ? "application/octet-stream" : $"{response.Body().ContentType().Type()}/{response.Body().ContentType().Subtype()}";
+                var responseContentType = response.Body().ContentType() == null ? "application/octet-stream" : $"{response.Body().ContentType().Type()}/{response.Body().ContentType().Subtype()}";
                 var content = response.Body().Bytes();
                 var contentString = Encoding.UTF8.GetString(content);
                 var requestString = endpoint.ToStringRequest(method, body, contentType, headers);
                 body = null;
-                task.TrySetResult(new RestResponse((HttpStatusCode)response.Code(), contentString, content, header.ToContentType(), requestString));
+                task.TrySetResult(new RestResponse((HttpStatusCode)response.Code(), contentString, content, responseContentType.ToContentType(), requestString));
             }
             catch (System.Exception ex)
             {
