@@ -523,7 +523,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid
             }
 
             // Stops badge updates from NotificationsViewModel while the icon is hidden.
-            Xamarin.Forms.MessagingCenter.Unsubscribe<OBRIVIK.MOBILE.TICKET.XAM.V2.Core.ViewModels.NotificationsViewModel, int>(this, "SetNotificationBadge");
+            MessagingCenter.Unsubscribe<NotificationsViewModel, int>(this, "SetNotificationBadge");
         }
 
         // Every touch or key press pushes the session timeout forward.

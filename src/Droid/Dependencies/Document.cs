@@ -16,7 +16,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
 {
     public class Document : IDocument
     {
-        public void DownloadAndShowDocument(System.String filePath, System.String fileName, System.String mimeType)
+        public void DownloadAndShowDocument(string filePath, string fileName, string mimeType)
         {
             var externalStoragePath = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
             var downloadsFolder = Android.OS.Environment.DirectoryDownloads;
@@ -107,7 +107,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
             }
         }
 
-        private void ShowDocument(Android.Net.Uri uri, String mimeType)
+        private void ShowDocument(Android.Net.Uri uri, string mimeType)
         {
             var context = Android.App.Application.Context;
 
@@ -151,7 +151,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Dependencies
             }
         }
 
-        private void ShareDocument(Android.Net.Uri uri, String mimeType)
+        private void ShareDocument(Android.Net.Uri uri, string mimeType)
         {
             try
             {

@@ -27,7 +27,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Renders {
 
 			if (e.NewElement != null)
 			{
-				EventChange = (e.NewElement as OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Controls.Especialmage).EventChange;
+				EventChange = (e.NewElement as Especialmage).EventChange;
 			}
 			// The Touch handler is added once, however often the element changes.
 			Control.Touch -= Control_Touch;

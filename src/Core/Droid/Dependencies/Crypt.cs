@@ -165,7 +165,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
-                OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Helpers.ErrorHandling.ExceptionCatcher.Process(ex);
+                ExceptionCatcher.Process(ex);
                 return "";
             }
         }

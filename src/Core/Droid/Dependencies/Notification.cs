@@ -42,7 +42,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
         /// </summary>
         /// <param name="title">title</param>
         /// <param name="msg">message</param>
-        public async System.Threading.Tasks.Task ShowAlert(string title, string msg)
+        public async Task ShowAlert(string title, string msg)
         {
             if (Services.SettingsService.AlertsAllowed)
             {
@@ -55,7 +55,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
         /// </summary>
         /// <param name="title">title</param>
         /// <param name="msg">message</param>
-        public async System.Threading.Tasks.Task ShowAlert(string title, string msg, CancellationToken cancellation)
+        public async Task ShowAlert(string title, string msg, CancellationToken cancellation)
         {
             if (Services.SettingsService.AlertsAllowed)
             {
@@ -68,7 +68,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
         /// </summary>
         /// <param name="title">title</param>
         /// <param name="msg">message</param>
-        public async System.Threading.Tasks.Task<bool> ShowAsk(string title, string msg)
+        public async Task<bool> ShowAsk(string title, string msg)
         {
             return await ShowAsk(title, msg, AppResources.Yes, AppResources.No);
         }
@@ -80,7 +80,7 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Core.Droid.Dependencies
         /// <param name="msg">message</param>
         /// <param name="ok">OK Text</param>
         /// <param name="cancel">Cancel text</param>
-        public async System.Threading.Tasks.Task<bool> ShowAsk(string title, string msg, string ok, string cancel)
+        public async Task<bool> ShowAsk(string title, string msg, string ok, string cancel)
         {
             return await Application.Current.MainPage.DisplayAlert(title, msg, ok, cancel);
         }
