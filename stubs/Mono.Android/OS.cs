@@ -58,10 +58,8 @@ namespace Android.OS
     {
         public const string DirectoryDownloads = "Download";
         public const string DirectoryPictures = "Pictures";
-        public const string MediaMounted = "mounted";
         // The device's storage comes with its Download folder.
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(Directory.CreateDirectory(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), "sdcard", DirectoryDownloads)).Parent.FullName);
-        public static string ExternalStorageState => MediaMounted;
         public static bool IsExternalStorageEmulated => true;
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => Folder(Path.Combine(ExternalStorageDirectory.Path, type));
         static Java.IO.File Folder(string path) => new Java.IO.File(Directory.CreateDirectory(path).FullName);
