@@ -65,13 +65,21 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
         [Fact]
         public void RootedDeviceIsRefused()
         {
-            Xamarin.Forms.Application.Current = null;
-            AndroidDevice.BuildTags = "test-keys";
-            try { Assert.True(Host.Start().IsFinishing); }
-            finally { AndroidDevice.BuildTags = "release-keys"; }
-            Assert.Contains("Analytics.TrackEvent: RootUtils-IsRoot isRooted=True", Log());
-            Assert.Contains("Toast: Los dispositivos Root no están soportados", Log());
-            Assert.Null(Xamarin.Forms.Application.Current);
+            // One step on the main thread: no layout of an earlier test's app runs while no app is loaded, and that app is put back after.
+            MainThread.Send(() =>
+            {
+                var earlier = Xamarin.Forms.Application.Current;
+                Xamarin.Forms.Application.Current = null;
+                AndroidDevice.BuildTags = "test-keys";
+                try
+                {
+                    Assert.True(Host.Start().IsFinishing);
+                    Assert.Contains("Analytics.TrackEvent: RootUtils-IsRoot isRooted=True", Log());
+                    Assert.Contains("Toast: Los dispositivos Root no están soportados", Log());
+                    Assert.Null(Xamarin.Forms.Application.Current);
+                }
+                finally { (AndroidDevice.BuildTags, Xamarin.Forms.Application.Current) = ("release-keys", earlier); }
+            });
         }
 
         [Fact]
