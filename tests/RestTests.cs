@@ -170,10 +170,15 @@ namespace OBRIVIK.MOBILE.TICKET.XAM.V2.Droid.Tests
             Plugins.BadgeCount = -1;
             var notifications = ((NotificationManager)Android.App.Application.Context.GetSystemService(Context.NotificationService)).Notifications;
             notifications.Clear();
+            int printed;
+            lock (AndroidDevice.Printed) printed = AndroidDevice.Printed.Count;
             Launcher.Host.Start();
             SpinWait.SpinUntil(() => Plugins.BadgeCount == badge && SettingsService.TotalPendingData == storedAfter, 5000);
             Assert.Equal((badge, storedAfter), (Plugins.BadgeCount, SettingsService.TotalPendingData));
             Assert.Equal(note, notifications.GetValueOrDefault(102)?.BigText);
+            // Earlier starts' jobs retry into this server too: each of its answers is applied before the next case sets its stored total.
+            server.Close();
+            SpinWait.SpinUntil(() => { lock (AndroidDevice.Printed) return AndroidDevice.Printed.Skip(printed).Count(l => l == "badge: " + badge) >= seen.Count; }, 5000);
         }
     }
 }
